@@ -1,0 +1,5 @@
+/// <summary>
+/// Adds nothing to SocialUser and keeps only the base behaviour.
+/// </summary>
+public class CustomUser : SocialUser {
+}

@@ -1,0 +1,192 @@
+using UnityEngine;
+using UnityEngine.UI;
+using System.Collections;
+using ConnectionData;
+using System;
+using System.Collections.Generic;
+
+public class LeaderboardPanel : MonoBehaviour
+{
+    public GameObject loading;
+    public GameObject leaderboardUserItemPrefab;
+    public GameObject content;
+
+	void OnEnable()
+    {
+        GAController.Instance.googleAnalytics.LogScreen("Leaderboard");
+
+    }
+
+    void Start()
+    {
+        LeaderboardController.Instance.OnLeaderboardUpdated += OnLeaderboardUpdated;
+    }
+
+    void OnDestroy()
+    {
+        LeaderboardController.Instance.OnLeaderboardUpdated -= OnLeaderboardUpdated;
+    }
+
+    /// <summary>
+    /// Shows cached content when no request is needed; otherwise shows loading and asks for data,
+    /// and OnLeaderboardUpdated fills the list later.
+    /// </summary>
+    public void PrepareLeaderboard()
+    {
+        LeaderboardController leaderboardController = LeaderboardController.Instance;
+        if (!leaderboardController.IsNeedRequestLeaderboard())
+        {
+            content.SetActive(true);
+            loading.SetActive(false);
+        }
+        else
+        {
+            loading.SetActive(true);
+            content.SetActive(false);
+            SocialController.Instance.TryGetLeaderbord();
+        }
+    }
+
+    void OnLeaderboardUpdated()
+    {
+        StartCoroutine(UpdateUI());
+    }
+
+    /// <summary>
+    /// Reuses existing row objects by index and creates new ones only when there are more users
+    /// than rows.
+    /// </summary>
+    IEnumerator UpdateUI()
+    {
+        Transform contentTransform = content.transform;
+
+        int index = 0;
+
+        var usersList = LeaderboardController.Instance.leaderboardUsersList;
+
+        List<System.Action> loadPictureActions = new List<System.Action>();
+
+        foreach (LeaderboardUser user in usersList)
+        {
+            GameObject go = null;
+            if (index < contentTransform.childCount)
+            {
+                go = contentTransform.GetChild(index).gameObject;
+            }
+            else
+            {
+                go = GameObject.Instantiate(leaderboardUserItemPrefab) as GameObject;
+                go.transform.SetParent(contentTransform, false);
+                go.transform.localScale = Vector3.one;
+            }
+
+            LeaderboardUserItem lui = go.GetComponent<LeaderboardUserItem>();
+            if (user.actualRank != -1)
+            {
+                lui.textPlace.text = user.actualRank.ToString();
+            }
+            else
+            {
+                lui.textPlace.text = user.rank.ToString();
+            }
+
+            if (user.actualRating != -1)
+            {
+                lui.textRating.text = user.actualRating.ToString();
+            }
+            else 
+            {
+                lui.textRating.text = user.rating.ToString();
+            }
+            lui.textUser.text = user.shortName;
+
+            {
+                // Local copies give each closure its own row and user instead of sharing the loop
+                // variables.
+                LeaderboardUserItem lui2 = lui;
+                LeaderboardUser lu = user;
+                loadPictureActions.Add(() =>
+                {
+                    lu.LoadUserInfo((bool result) =>
+                    {
+                        if (result)
+                        {
+                            lu.LoadPicture((bool loadPictureResult) =>
+                            {
+                                if(loadPictureResult)
+                                {
+                                    // The picture is applied only once both the user info and the
+                                    // picture have loaded.
+                                    lui2.avatarImage.overrideSprite = lu.picture;
+                                }
+                            });
+                        }
+                        else
+                        {
+
+                        }
+                    });
+                });
+            }
+
+            SocialUser su = SocialController.Instance.GetSocialUserById(user.id);
+            if(su!=null)
+            {
+                if(su.IsNameLoaded())
+                {
+                    lui.textUser.text = su.shortName;
+                }
+                else
+                {
+                    // Placeholder until the social name has loaded.
+                    lui.textUser.text = "... ...";
+                }
+
+				if(su.IsMainPictureLoaded())
+                {
+                    lui.avatarImage.overrideSprite = su.picture;
+                }
+                else
+                {
+                    lui.avatarImage.overrideSprite = null;
+                }
+            }
+            else
+            {
+                lui.textUser.text = "... ...";
+                lui.avatarImage.overrideSprite = null;
+            }
+            // The current user's row is moved to the top and every other row to the end, in list
+            // order.
+            if (SocialController.Instance.user.Equals(user))
+            {
+                go.transform.SetAsFirstSibling();
+            }else
+            {
+                go.transform.SetAsLastSibling();
+            }
+
+            index++;
+        }
+
+        // Extra rows from an earlier, longer list are hidden rather than destroyed so that they
+        // can be reused.
+        for (int i=index;i < contentTransform.childCount; i++)
+        {
+            contentTransform.GetChild(i).gameObject.SetActive(false);
+        }
+
+        // Picture loads are started only after every row is laid out, beginning with the last
+        // user.
+        for (int i = index - 1; i >= 0; i--)
+        {
+            var action = loadPictureActions[i];
+            if (action != null)
+            {
+                action();
+            }
+        }
+
+        yield break;
+    }
+}

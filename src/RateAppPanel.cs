@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class RateAppPanel : MonoBehaviour
+{
+    void OnEnable()
+    {
+        GAController.Instance.googleAnalytics.LogScreen("RateApp");
+    }
+}

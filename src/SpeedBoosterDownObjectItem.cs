@@ -1,0 +1,9 @@
+using UnityEngine;
+
+/// <summary>
+/// Marker subtype with no members of its own.
+/// </summary>
+public class SpeedBoosterDownObjectItem : SpeedBoosterObjectItem 
+{
+
+}

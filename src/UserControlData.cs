@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Has no members; it holds no state as shown.
+/// </summary>
+public class UserControlData
+{   
+}
