@@ -2,7 +2,6 @@ using System;
 using UnityEngine;
 using UnityEngine.UI;
 using DG.Tweening;
-using Stores;
 
 
 public class Game : MonoBehaviour
@@ -160,7 +159,7 @@ public class Game : MonoBehaviour
 
     private void TryStartSinglePlayerGame() {
         if (EnergyController.Instance.TryStartSinglePlayer()) {
-            StartCoroutine(GameplayController.Instance.GameStart());
+            StartCoroutine(GameplayController.Instance.GameStart(false));
         } else {
             UIController.Instance.ShowShop();
         }

@@ -275,7 +275,7 @@ public class Heroes : HeroesBase
 	
 	private void CheckUserInteraction()
     {	
-		if (AppData.Instance.controlType == ControlTypes.Tap)
+		if (AppData.Instance.controlType == UserControlType.Tap)
 		{
 			UpdateTapControl();
 		}

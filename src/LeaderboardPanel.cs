@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using System.Collections;
-using ConnectionData;
 using System;
 using System.Collections.Generic;
 
@@ -49,6 +48,8 @@ public class LeaderboardPanel : MonoBehaviour
 
     void OnLeaderboardUpdated()
     {
+        content.SetActive(true);
+        loading.SetActive(false);
         StartCoroutine(UpdateUI());
     }
 
@@ -62,7 +63,7 @@ public class LeaderboardPanel : MonoBehaviour
 
         int index = 0;
 
-        var usersList = LeaderboardController.Instance.leaderboardUsersList;
+        var usersList = LeaderboardController.Instance.leaders;
 
         List<System.Action> loadPictureActions = new List<System.Action>();
 
@@ -81,24 +82,18 @@ public class LeaderboardPanel : MonoBehaviour
             }
 
             LeaderboardUserItem lui = go.GetComponent<LeaderboardUserItem>();
-            if (user.actualRank != -1)
-            {
-                lui.textPlace.text = user.actualRank.ToString();
-            }
-            else
-            {
-                lui.textPlace.text = user.rank.ToString();
-            }
+            lui.positionText.text = user.position.ToString();
 
             if (user.actualRating != -1)
             {
-                lui.textRating.text = user.actualRating.ToString();
+                lui.ratingText.text = user.actualRating.ToString();
             }
             else 
             {
-                lui.textRating.text = user.rating.ToString();
+                lui.ratingText.text = user.rating.ToString();
             }
-            lui.textUser.text = user.shortName;
+            lui.firstNameText.text = user.firstName;
+            lui.lastNameText.text = user.shortLastName;
 
             {
                 // Local copies give each closure its own row and user instead of sharing the loop
@@ -129,17 +124,19 @@ public class LeaderboardPanel : MonoBehaviour
                 });
             }
 
-            SocialUser su = SocialController.Instance.GetSocialUserById(user.id);
+            SocialUser su = SocialController.Instance.GetSocialUserById(user.userID);
             if(su!=null)
             {
                 if(su.IsNameLoaded())
                 {
-                    lui.textUser.text = su.shortName;
+                    lui.firstNameText.text = su.firstName;
+                    lui.lastNameText.text = su.shortLastName;
                 }
                 else
                 {
                     // Placeholder until the social name has loaded.
-                    lui.textUser.text = "... ...";
+                    lui.firstNameText.text = "...";
+                    lui.lastNameText.text = "...";
                 }
 
 				if(su.IsMainPictureLoaded())
@@ -153,7 +150,8 @@ public class LeaderboardPanel : MonoBehaviour
             }
             else
             {
-                lui.textUser.text = "... ...";
+                lui.firstNameText.text = "...";
+                lui.lastNameText.text = "...";
                 lui.avatarImage.overrideSprite = null;
             }
             // The current user's row is moved to the top and every other row to the end, in list

@@ -1,5 +1,4 @@
 using UnityEngine;
-using GameData;
 using UnityEngine.SocialPlatforms;
 using UnityEngine.UI;
 
@@ -76,8 +75,15 @@ public class LobbyPanel : MonoBehaviour
 		opponentDetail.Reset();
 		opponentGamePlayIcon.Reset();
 
+		StartCheckFreeEnergyButton();
+
         GAController.Instance.googleAnalytics.LogScreen("Race");
     }
+
+	void OnDisable()
+	{
+		StopCheckFreeEnergyButton();
+	}
 
 	
 	public void OnButtonInvite()

@@ -458,6 +458,23 @@ public class SocialController : MonoBehaviour {
     });
   }
 
+  // The signed-in user, the opponent or a leaderboard player with that social id; null when none is
+  // known.
+  public SocialUser GetSocialUserById(string userID) {
+    if (user.userID == userID) {
+      return user;
+    }
+    if (opponent != null && opponent.userID == userID) {
+      return opponent;
+    }
+    foreach (LeaderboardUser leader in LeaderboardController.Instance.leaders) {
+      if (leader.userID == userID) {
+        return leader;
+      }
+    }
+    return null;
+  }
+
   public void TryGetAccountsInfoByPlayfabIDs(string[] ids) {
     string answer = string.Join(",", ids);
     ExecuteCloudScriptRequest request = new ExecuteCloudScriptRequest();

@@ -61,7 +61,7 @@ public class SocialUser {
 
   public int actualRating {
     get {
-      return rating + (matchStatus == MatchStatus.Win ? winPart : matchStatus == MatchStatus.Defeat ? losePart : 0);
+      return rating + (matchStatus == MatchStatus.Win ? winPart : matchStatus == MatchStatus.Lose ? losePart : 0);
     }
   }
 
@@ -91,6 +91,14 @@ public class SocialUser {
 
   public virtual bool IsDataLoaded () {
     return true;
+  }
+
+  public bool IsNameLoaded () {
+    return firstName != string.Empty;
+  }
+
+  public bool IsMainPictureLoaded () {
+    return picture != null;
   }
 
   public virtual void Logout () {

@@ -140,7 +140,7 @@ public class TutorialController : MonoBehaviour
             // The hero is not paused here. It keeps running with only the right move allowed until
             // the move comes or score 5 freezes it.
             Game.Instance.heroes.InputAccess = 2;
-            if (AppData.Instance.controlType == ControlType.Tap)
+            if (AppData.Instance.controlType == UserControlType.Tap)
             {
                 tapRightTransform.gameObject.SetActive(true);
             }
@@ -165,7 +165,7 @@ public class TutorialController : MonoBehaviour
         else if (score == 7)
         {
             Game.Instance.heroes.InputAccess = 1;
-            if (AppData.Instance.controlType == ControlType.Tap)
+            if (AppData.Instance.controlType == UserControlType.Tap)
             {
                 tapLeftTransform.gameObject.SetActive(true);
             }

@@ -781,6 +781,7 @@ public class UIController : MonoBehaviour
 	
 	public void ShowLeaderboard()
 	{
+		leaderboardPanel.PrepareLeaderboard();
 		SetAnimatorState(AnimationState.Leaderboard); 
 	}
 	

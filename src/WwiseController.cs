@@ -77,6 +77,7 @@ public class WwiseController : MonoBehaviour {
 		AdsController.Instance.RewardedAdHidden += OnAdHidden;
 
 		UIController.Instance.OnTapButtonEvent += OnTapButtonEvent;
+		UIController.Instance.OnTapSoundButtonEvent += OnTapSoundButtonEvent;
 
 		// Pushes the stored mute state to the sound engine at startup. The setter is the only
 		// other place that posts it.
@@ -111,6 +112,7 @@ public class WwiseController : MonoBehaviour {
 		AdsController.Instance.RewardedAdHidden -= OnAdHidden;
 
 		UIController.Instance.OnTapButtonEvent -= OnTapButtonEvent;
+		UIController.Instance.OnTapSoundButtonEvent -= OnTapSoundButtonEvent;
 	}
 
 	public void PlayStartGameMusic() {
@@ -197,6 +199,10 @@ public class WwiseController : MonoBehaviour {
 		} else {
 			_musicStatus = MusicStatus.Menu;
 		}
+	}
+
+	private void OnTapSoundButtonEvent(GameObject obj) {
+		soundEnabled = !soundEnabled;
 	}
 
 	private void OnTapButtonEvent(GameObject obj) {

@@ -1,0 +1,8 @@
+/// <summary>
+/// Which music WwiseController last started.
+/// </summary>
+public enum MusicStatus
+{
+    Menu,
+    SinglePlayer
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class TutorialPanel : MonoBehaviour {
+  private void OnEnable()
+  {
+    GAController.Instance.googleAnalytics.LogScreen("Tutorial");
+  }
+}
