@@ -24,7 +24,10 @@ public class Player
         get { return (AnimationState)scene.ui.animator.GetInteger(UIController.AnimStateKey); }
     }
 
-    /// <summary>Taps the shown UI object of that name; false when none is shown.</summary>
+    /// <summary>
+    /// Taps the shown UI object of that name; false when none is shown. The tap's frame is followed
+    /// by one more, in which a panel that it showed starts.
+    /// </summary>
     public bool Tap(string name)
     {
         GameObject go = FindShown(scene.ui.welcomePanel.transform.parent, name);
@@ -33,6 +36,7 @@ public class Player
             return false;
         }
         scene.inputModule.Tap(go);
+        Engine.Step();
         Engine.Step();
         return true;
     }

@@ -252,15 +252,14 @@ public class GameplayController : MonoBehaviour
 					Game.Instance.objects.ShowObject (_lastRoadIndex);
 				}
 			}
-		} else {
-			// Escape doubles as the Android back key when the hero is not running. It quits from
-			// the welcome panel and pauses from the game panel.
-			if (Input.GetKeyDown (KeyCode.Escape)) {
-				if (UIController.Instance.welcomePanel.gameObject.activeSelf) {
-					Application.Quit ();
-				} else if (UIController.Instance.gamePanel.gameObject.activeSelf) {
-					SetPause (true);
-				}
+		}
+		// Escape doubles as the Android back key. It quits from the welcome panel and pauses from
+		// the game panel.
+		if (Input.GetKeyDown (KeyCode.Escape)) {
+			if (UIController.Instance.welcomePanel.gameObject.activeSelf) {
+				Application.Quit ();
+			} else if (UIController.Instance.gamePanel.gameObject.activeSelf) {
+				SetPause (true);
 			}
 		}
 		if (oponnent.isRun) {
