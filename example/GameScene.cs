@@ -542,7 +542,7 @@ public class GameScene
         panel.groupButton2 = UINode("ButtonGroup2", t);
         Transform group2 = panel.groupButton2.transform;
         Button<Button>(group2, "LeaderboardButton", "LEADERBOARD");
-        Button<Button>(group2, "InviteButton", "INVITE FRIENDS").onClick.AddListener(panel.OnButtonInvite);
+        Button<Button>(group2, "InviteButton", "INVITE FRIENDS", false).onClick.AddListener(panel.OnButtonInvite);
         Button<Button>(group2, "AuthLogoutButton", "LOG OUT");
         Button<Button>(group2, "LobbyBackButton", "BACK");
         panel.buttonCancel = Button<Button>(t, "LobbyCancelButton", "CANCEL").gameObject;

@@ -25,8 +25,8 @@ public class Player
     }
 
     /// <summary>
-    /// Taps the shown UI object of that name; false when none is shown. The tap's frame is followed
-    /// by one more, in which a panel that it showed starts.
+    /// Taps the shown UI object of that name; false when none is shown. It is pressed in one frame
+    /// and released in the next; one more frame follows, in which a panel that it showed starts.
     /// </summary>
     public bool Tap(string name)
     {
@@ -36,6 +36,7 @@ public class Player
             return false;
         }
         scene.inputModule.Tap(go);
+        Engine.Step();
         Engine.Step();
         Engine.Step();
         return true;

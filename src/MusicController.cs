@@ -32,6 +32,7 @@ public class MusicController : MonoBehaviour
         // A saved volume overrides the inspector value, which is used only when no key exists;
         // OnDestroy writes it back under the same key.
         volume = SPlayerPrefs.GetFloat(gamePrefsName + "_MusicVol", volume);
+        enableMusic = WwiseController.Instance.soundEnabled;
 
         sourceGO = new GameObject("~Music_AudioSource");
         sourceGO.transform.parent = ParentForTempObject;

@@ -61,6 +61,8 @@ public class ShopPanel : MonoBehaviour
     private void Awake()
     {
         Purchaser purchaser = GetComponent<Purchaser>();
+        // The store's prices are set first, so the owned items below show as owned.
+        purchaser.InitializePurchasing();
         _itemButtons.AddRange(new ShopMaterialItemButton[] {
             purchaser.roadMaterialButton1, purchaser.roadMaterialButton2,
             purchaser.colorSchemeMaterialButton1, purchaser.colorSchemeMaterialButton2,

@@ -100,6 +100,7 @@ public class SoundController : MonoBehaviour
         Game.Instance.heroes.InputMovedRight += OnInputSwipe;
         // This call some values (sounds) who were saved in public string.
         volume = SPlayerPrefs.GetFloat(gamePrefsName + "_SFXVol", 1f);
+        enableSounds = WwiseController.Instance.soundEnabled;
         // Add a dictionary who map with objectTypes
         soundObjectMap = new Dictionary<Type, SoundObject>();
         // Check if the game sounds it's the same as object types
@@ -162,8 +163,8 @@ public class SoundController : MonoBehaviour
             return;
         }
 
-        // enableSounds starts false, so nothing plays until the sound button toggles it, unless
-        // the inspector sets it otherwise.
+        // enableSounds follows the sound setting kept by WwiseController from Start on, and the
+        // sound button toggles it.
         if (enableSounds)
         {
             tempSoundObj = soundObjectMap[type];
@@ -252,7 +253,7 @@ public class SoundController : MonoBehaviour
     void OnTapSoundButtonEvent(GameObject go)
     {
         // MusicController flips its own flag on the same event, so the two always change together;
-        // their relative state depends on their starting values.
+        // both start from WwiseController's kept setting.
         enableSounds = !enableSounds;
     }
 

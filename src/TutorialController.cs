@@ -84,6 +84,11 @@ public class TutorialController : MonoBehaviour
             collectSpeedDownTransform.gameObject.SetActive(false);
             justFlyTextTransform.gameObject.SetActive(false);
 
+            // A tutorial run left before its end is still subscribed, so the handlers are removed
+            // before they are added again.
+            Game.Instance.heroes.InputMovedLeft -= OnInputMoveLeft;
+            Game.Instance.heroes.InputMovedRight -= OnInputMoveRight;
+            Game.Instance.heroes.ScoreChanged -= OnScoreChanged;
             Game.Instance.heroes.InputMovedLeft += OnInputMoveLeft;
             Game.Instance.heroes.InputMovedRight += OnInputMoveRight;
             Game.Instance.heroes.ScoreChanged += OnScoreChanged;

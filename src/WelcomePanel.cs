@@ -2,7 +2,8 @@ using UnityEngine;
 using UnityEngine.UI;
 
 /// <summary>
-/// The welcome screen; UIController refreshes its best score and sparks before showing it.
+/// The welcome screen; its best score and sparks are refreshed each time it is shown, the pause
+/// screen included.
 /// </summary>
 public class WelcomePanel : MonoBehaviour
 {
@@ -11,6 +12,7 @@ public class WelcomePanel : MonoBehaviour
 
     private void OnEnable()
     {
+        UpdateUI();
         GAController.Instance.googleAnalytics.LogScreen("Welcome");
     }
 
