@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using System.Reflection;
 using UnityEngine;
@@ -24,6 +25,8 @@ public abstract class GameTest : IDisposable
         dataFolder = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
         Environment.SetEnvironmentVariable("GAME_DATA", dataFolder);
         Environment.SetEnvironmentVariable("GAME_FB_USER", null);
+        // The device language is the machine's; the tests read the English texts.
+        CultureInfo.CurrentCulture = CultureInfo.CurrentUICulture = CultureInfo.InvariantCulture;
         Console.SetOut(log);
     }
 
