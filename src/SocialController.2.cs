@@ -388,7 +388,6 @@ public class SocialController : MonoBehaviour {
 
     PlayFabClientAPI.ExecuteCloudScript(request, result => {
       DebugPlayfabResult(result);
-      opponent.rating += isUserWin ? opponent.losePart : opponent.winPart;
       if (UserDataChanged != null) {
         UserDataChanged(opponent);
       }

@@ -70,7 +70,7 @@ public class OnlineTests : OnlineTest
         player.Wait(8);
         Assert.Equal(AnimationState.GameMultiPlayer, player.AnimState);
         player.Wait(70);
-        Assert.Contains("DEFEAT | RATING | -25 | Ann L. | 975 |", Look());
+        Assert.Matches(@"DEFEAT \| RATING \| -25 \| Ann L\. \| 975 \| \w+ [A-Z]\. \| 1025 \|", Look());
         Assert.Contains("\"Rating\": 975", File.ReadAllText(BackendPath));
 
         Tap("MPResultShareButton");
