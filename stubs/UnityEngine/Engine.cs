@@ -146,9 +146,6 @@ namespace UnityEngine
             for (int i = 0; i < frames; i++) Step();
         }
 
-        /// <summary>Sends OnApplicationPause(paused), as when the app goes to the background and back.</summary>
-        public static void Pause(bool paused) => SendToActive(Message.OnApplicationPause, paused);
-
         static bool Runs(MonoBehaviour b) => !b.destroyed && b.enabled && b.gameObject.activeInHierarchy;
 
         internal static void SendToActive(Message message, object argument)
