@@ -146,7 +146,7 @@ public sealed class AppData
 
     /// <summary>
     /// With no stored value, or an empty one, this returns the current UTC time without saving it.
-    /// Repeat reads in the session reuse it; a new session gets a new time.
+    /// Repeat reads in the session reuse it; Game.Start saves the value read.
     /// </summary>
     public DateTime firstLaunchDateTime
     {

@@ -60,7 +60,7 @@ public class Game : MonoBehaviour
         UIController.Instance.HideAllPanels();
 		UIController.Instance.ShowWelcomePanel();
 
-		DateTime now = AppData.Instance.firstLaunchDateTime;
+		AppData.Instance.firstLaunchDateTime = AppData.Instance.firstLaunchDateTime;
 
         // Each subscription here is removed in OnDestroy. Add new handlers to both places, or a
         // destroyed Game stays referenced by the singletons.

@@ -151,6 +151,8 @@ public class GameplayController : MonoBehaviour
 		// segment 10.
 		_index = Game.Instance.road.transform.childCount * 20;
 		_indexOpponent = Game.Instance.road.transform.childCount * 20;
+		_lastRoadIndex = -1;
+		_lastRoadIndexOpponent = -1;
 
 		isHighScore = false;
 		_gameTime = 0;

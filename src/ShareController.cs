@@ -30,10 +30,12 @@ public class ShareController : MonoBehaviour
 
     void Start()
     {
+        UIController.Instance.OnTapDefeatShareButtonEvent += OnTapDefeatShareButton;
     }
 
-    void Ondestroy()
+    void OnDestroy()
     {
+        UIController.Instance.OnTapDefeatShareButtonEvent -= OnTapDefeatShareButton;
     }
     #endregion
 

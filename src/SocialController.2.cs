@@ -408,6 +408,9 @@ public class SocialController : MonoBehaviour {
             
           PlayFabClientAPI.GetLeaderboardAroundPlayer(request, (GetLeaderboardAroundPlayerResult result) => {
 	          foreach (var record in result.Leaderboard) {
+              if (lc.leaders.Any(leader => leader.playFabID == record.PlayFabId)) {
+                continue;
+              }
               LeaderboardUserData data = new LeaderboardUserData();
               data.playFabId = record.PlayFabId;
               data.displayName = record.DisplayName;

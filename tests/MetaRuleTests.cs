@@ -178,6 +178,11 @@ public class MetaRuleTests : GameTest
             return RateAppController.Instance.CanShowRateAppDialog();
         };
 
+        Start();
+        string firstLaunch = PlayerPrefs.GetString("firstLaunchKey");
+        Start();
+        Assert.Equal(Convert.ToDateTime(firstLaunch).ToUniversalTime(), AppData.Instance.firstLaunchDateTime);
+
         Assert.True(canShow(5, 200));
         Assert.False(canShow(4, 200));
         Assert.False(canShow(5, 170));

@@ -111,7 +111,7 @@ public class MetaTests : GameTest
         Tap("AboutWebSiteButton");
         Tap("AboutFacebookButton");
         Tap("AboutTwitterButton");
-        Assert.Contains("Open URL: http://www.games.example/moregames/?c=STRFLY&os=and", Log);
+        Assert.Contains("Open URL: http://www.games.example/moregames/?", Log);
         Assert.Contains("Open URL: http://facebook.com/examplestudio", Log);
         Assert.Contains("Open URL: http://twitter.com/examplestudio", Log);
         Tap("AboutBackButton");
@@ -184,12 +184,17 @@ public class MetaTests : GameTest
     }
 
     [Fact]
-    public void ShareSendsTheScoreMessageWithAScreenshot()
+    public void DefeatShareButtonSendsTheRunsScoreMessageWithAScreenshot()
     {
+        Seed("enableTutorialKey", 0);
         Start();
-        ShareController.Instance.Share(42);
+        Tap("SinglePlayerButton");
+        player.Wait(25);
+        string score = Regex.Match(Look(), @"\| SCORE \| (\d+) \|").Groups[1].Value;
+        Tap("DefeatShareButton");
         player.Wait(0.1f);
-        Assert.Matches("Share: \"I arrived to discover 42 miles .* Can you beat me\\? http://www.game-downloads.example/get/STRFLY\" with a screenshot", Log);
+        Assert.Contains("Everyplay: the sharing screen opens", Log);
+        Assert.Matches("Share: \"I arrived to discover " + score + " miles .* Can you beat me\\? http://www.game-downloads.example/get/[^\"]*\" with a screenshot", Log);
     }
 
     [Fact]

@@ -270,6 +270,26 @@ public class OnlineRuleTests : OnlineTest
     }
 
     [Fact]
+    public void PlacesAroundAPlayerJustOutsideTheTopTenAreListedOnce()
+    {
+        SignIn();
+        JsonNode root = JsonNode.Parse(File.ReadAllText(BackendPath));
+        JsonArray accounts = root["Accounts"].AsArray();
+        accounts[0]["Statistics"]["Rating"] = 975;
+        for (int i = 0; i < 11; i++)
+        {
+            accounts.Add(new JsonObject { ["PlayFabId"] = "P" + i, ["DisplayName"] = "Player " + i, ["Statistics"] = new JsonObject { ["Rating"] = 1000 } });
+        }
+        File.WriteAllText(BackendPath, root.ToJsonString());
+
+        SignIn();
+        Tap("LeaderboardButton");
+        player.Wait(1);
+        Assert.Equal(Enumerable.Range(1, 12), LeaderboardController.Instance.leaders.Select(leader => leader.position));
+        Assert.Empty(Engine.Exceptions);
+    }
+
+    [Fact]
     public void LeaderboardUserTakesNamesFromTheDisplayNameWithoutItsTag()
     {
         Assert.Equal(("Ann Marie", "Lee"), Names("Ann Marie Lee #12"));

@@ -101,9 +101,16 @@ public class SinglePlayerRuleTests : GameTest
     }
 
     [Fact]
-    public void ScoreCountsOnePerTwentyUnitsTravelled()
+    public void ScoreCountsOnePerTwentyUnitsTravelledFromTheStartOfEachRun()
     {
         StartRun();
+        Engine.Step();
+        Assert.Equal(1, game.heroes.score);
+        Tap("PauseButton");
+        Tap("ExitButton");
+        Tap("SinglePlayerButton");
+        Engine.Step();
+        Assert.Equal(1, game.heroes.score);
         for (int i = 0; i < 10; i++)
         {
             player.Wait(0.5f);
