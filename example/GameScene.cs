@@ -69,7 +69,6 @@ public class GameScene
         TutorialController tutorial = Singleton<TutorialController>();
         SoundController sound = Singleton<SoundController>();
         sound.ParentForTempObject = sound.transform;
-        sound.enableSounds = true;
         sound.StarSound = Resources.Load<AudioClip>("Sounds/Star");
         sound.ObstacleSound = Resources.Load<AudioClip>("Sounds/Obstacle");
         sound.SpeedBoosterUpSound = Resources.Load<AudioClip>("Sounds/SpeedBoosterUp");

@@ -1,8 +1,9 @@
 using UnityEngine;
 
-public class TutorialPanel : MonoBehaviour {
-  private void OnEnable()
-  {
-    GAController.Instance.googleAnalytics.LogScreen("Tutorial");
-  }
+public class TutorialPanel : MonoBehaviour
+{
+    private void OnEnable()
+    {
+        GAController.Instance.googleAnalytics.LogScreen("Tutorial");
+    }
 }

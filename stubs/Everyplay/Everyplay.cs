@@ -22,8 +22,6 @@ public static class Everyplay
 
     private static bool _recording;
     private static bool _paused;
-    private static int _maxRecordingMinutes;
-    private static bool _lowMemoryDevice;
     private static readonly Dictionary<string, object> _metadata = new Dictionary<string, object>();
 
     static Everyplay()
@@ -32,8 +30,6 @@ public static class Everyplay
         {
             _recording = false;
             _paused = false;
-            _maxRecordingMinutes = 0;
-            _lowMemoryDevice = false;
             _metadata.Clear();
         };
     }
@@ -43,8 +39,8 @@ public static class Everyplay
     public static bool IsRecording() { return _recording; }
     public static bool IsPaused() { return _paused; }
 
-    public static void SetMaxRecordingMinutesLength(int minutes) { _maxRecordingMinutes = minutes; }
-    public static void SetLowMemoryDevice(bool state) { _lowMemoryDevice = state; }
+    public static void SetMaxRecordingMinutesLength(int minutes) { }
+    public static void SetLowMemoryDevice(bool state) { }
     public static void SetMetadata(string key, object value) { _metadata[key] = value; }
 
     public static void StartRecording()

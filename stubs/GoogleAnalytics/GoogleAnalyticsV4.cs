@@ -9,13 +9,8 @@ public class GoogleAnalyticsV4 : MonoBehaviour
 
 public class EventHitBuilder
 {
-    private string _category;
-    private string _action;
-    private string _label;
-    private long _value;
-
-    public EventHitBuilder SetEventCategory(string category) { _category = category; return this; }
-    public EventHitBuilder SetEventAction(string action) { _action = action; return this; }
-    public EventHitBuilder SetEventLabel(string label) { _label = label; return this; }
-    public EventHitBuilder SetEventValue(long value) { _value = value; return this; }
+    public EventHitBuilder SetEventCategory(string category) { return this; }
+    public EventHitBuilder SetEventAction(string action) { return this; }
+    public EventHitBuilder SetEventLabel(string label) { return this; }
+    public EventHitBuilder SetEventValue(long value) { return this; }
 }

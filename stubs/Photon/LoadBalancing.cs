@@ -112,9 +112,6 @@ namespace ExitGames.Client.Photon.LoadBalancing
     {
         Uninitialized,
         ConnectedToNameServer,
-        ConnectedToMaster,
-        JoinedLobby,
-        Joined,
         Disconnected,
     }
 
@@ -190,7 +187,6 @@ namespace ExitGames.Client.Photon.LoadBalancing
 
     public enum LobbyType
     {
-        Default,
         SqlLobby,
     }
 
@@ -208,7 +204,6 @@ namespace ExitGames.Client.Photon.LoadBalancing
 
     public enum MatchmakingMode
     {
-        FillRoom,
         FirstInFirstOut,
     }
 }

@@ -29,9 +29,6 @@ namespace ExitGames.Client.Photon
 
     public enum StatusCode
     {
-        Connect = 1024,
-        Disconnect = 1025,
-        TimeoutDisconnect = 1030,
     }
 
     public enum ConnectionProtocol

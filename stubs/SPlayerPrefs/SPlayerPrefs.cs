@@ -4,7 +4,6 @@ using UnityEngine;
 public static class SPlayerPrefs
 {
     public static bool HasKey(string key) { return PlayerPrefs.HasKey(key); }
-    public static void DeleteKey(string key) { PlayerPrefs.DeleteKey(key); }
     public static void Save() { PlayerPrefs.Save(); }
 
     public static int GetInt(string key, int defaultValue = 0) { return PlayerPrefs.GetInt(key, defaultValue); }

@@ -13,8 +13,6 @@ namespace UnityEngine
         public static void LogWarning(object message, Object context) => LogWarning(message);
         public static void LogError(object message) => Console.Out.WriteLine("Error: " + Text(message));
         public static void LogError(object message, Object context) => LogError(message);
-        public static void LogException(Exception exception) => Console.Out.WriteLine($"Error: {exception.GetType().Name}: {exception.Message}");
-        public static void LogException(Exception exception, Object context) => LogException(exception);
 
         public static void Assert(bool condition)
         {
@@ -38,7 +36,6 @@ namespace UnityEngine
         public static RuntimePlatform platform => RuntimePlatform.Android;
         public static string bundleIdentifier => "com.example.game";
         public static bool isPlaying => true;
-        public static string persistentDataPath => Engine.DataFolder;
 
         public static void OpenURL(string url) => Console.Out.WriteLine("Open URL: " + url);
 

@@ -26,8 +26,6 @@ namespace UnityEngine
             set => gameObjectField.tag = value;
         }
 
-        public bool CompareTag(string tag) => gameObjectField.CompareTag(tag);
-
         public T GetComponent<T>() => gameObjectField.GetComponent<T>();
         public Component GetComponent(Type type) => gameObjectField.GetComponent(type);
         public Component GetComponent(string type) => gameObjectField.GetComponent(type);
@@ -103,7 +101,5 @@ namespace UnityEngine
         public void InvokeRepeating(string methodName, float time, float repeatRate) => Scheduler.AddTimer(this, methodName, time, repeatRate);
         public void CancelInvoke() => Scheduler.CancelTimers(this, null);
         public void CancelInvoke(string methodName) => Scheduler.CancelTimers(this, methodName);
-        public bool IsInvoking() => Scheduler.IsInvoking(this, null);
-        public bool IsInvoking(string methodName) => Scheduler.IsInvoking(this, methodName);
     }
 }

@@ -183,9 +183,6 @@ namespace UnityEngine
                     timer.cancelled = true;
         }
 
-        public static bool IsInvoking(MonoBehaviour owner, string methodName) =>
-            timers.Exists(t => !t.cancelled && ReferenceEquals(t.owner, owner) && (methodName == null || t.methodName == methodName));
-
         /// <summary>Drops the coroutines and timers of a destroyed behaviour.</summary>
         public static void Forget(MonoBehaviour owner)
         {

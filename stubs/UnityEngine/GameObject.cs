@@ -31,7 +31,6 @@ namespace UnityEngine
 
         public Transform transform { get; }
         public GameObject gameObject => this;
-        public int layer { get; set; }
 
         public string tag
         {

@@ -49,11 +49,6 @@ namespace UnityEngine
             else Lifecycle.DestroyNow(obj);
         }
 
-        public static void DestroyImmediate(Object obj)
-        {
-            if (!IsNull(obj)) Lifecycle.DestroyNow(obj);
-        }
-
         public static Object Instantiate(Object original) => Cloner.Clone(original, null, false, null, null);
 
         public static T Instantiate<T>(T original) where T : Object => (T)Cloner.Clone(original, null, false, null, null);
@@ -116,7 +111,6 @@ namespace UnityEngine
             clone.activeSelfField = source.activeSelf;
             clone.RefreshActive();
             clone.tag = source.tag;
-            clone.layer = source.layer;
             source.transform.CopyLocalTo(clone.transform);
             map[source] = clone;
             map[source.transform] = clone.transform;

@@ -14,12 +14,6 @@ namespace UnityEngine
         public Vector3 min => center - extents;
         public Vector3 max => center + extents;
 
-        public bool Intersects(Bounds other)
-        {
-            Vector3 a0 = min, a1 = max, b0 = other.min, b1 = other.max;
-            return a0.x < b1.x && b0.x < a1.x && a0.y < b1.y && b0.y < a1.y && a0.z < b1.z && b0.z < a1.z;
-        }
-
         public override string ToString() => $"Center: {center}, Extents: {extents}";
     }
 
@@ -28,7 +22,6 @@ namespace UnityEngine
         [SerializeField] bool enabledValue = true;
 
         public bool enabled { get => enabledValue; set => enabledValue = value; }
-        public bool isTrigger;
 
         /// <summary>The axis-aligned world box around the collider.</summary>
         public Bounds bounds => WorldBounds();

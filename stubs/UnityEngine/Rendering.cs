@@ -7,7 +7,6 @@ namespace UnityEngine
     public sealed class Camera : Behaviour
     {
         public float fieldOfView = 60f;
-        public bool orthographic;
 
         public float aspect => Screen.width / (float)Screen.height;
 
@@ -52,8 +51,6 @@ namespace UnityEngine
 
         /// <summary>A colour never set reads as white.</summary>
         public Color GetColor(string name) => colors.TryGetValue(name, out Color c) ? c : Color.white;
-
-        public bool HasProperty(string name) => name == "_Color" || colors.ContainsKey(name);
 
         internal override Object CloneAsset() => new Material(this) { name = name + "(Clone)" };
     }
@@ -189,7 +186,6 @@ namespace UnityEngine
 
         public void Stop() { playing = false; paused = false; }
         public void Pause() { if (playing) paused = true; }
-        public void UnPause() => paused = false;
     }
 
     /// <summary>Keeps its playing / paused / stopped state; withChildren reaches the systems below it.</summary>
@@ -200,11 +196,9 @@ namespace UnityEngine
         State state;
 
         public float startLifetime = 5f;
-        public Color startColor = Color.white;
 
         public bool isPlaying => state == State.Playing;
         public bool isPaused => state == State.Paused;
-        public bool isStopped => state == State.Stopped;
 
         public void Play(bool withChildren = true) => Apply(withChildren, p => p.state = State.Playing);
         public void Pause(bool withChildren = true) => Apply(withChildren, p => { if (p.state == State.Playing) p.state = State.Paused; });
@@ -224,11 +218,9 @@ namespace UnityEngine
         readonly Dictionary<string, object> parameters = new Dictionary<string, object>();
 
         public void SetBool(string name, bool value) => parameters[name] = value;
-        public bool GetBool(string name) => parameters.TryGetValue(name, out var v) && v is bool b && b;
         public void SetInteger(string name, int value) => parameters[name] = value;
         public int GetInteger(string name) => parameters.TryGetValue(name, out var v) && v is int i ? i : 0;
         public void SetFloat(string name, float value) => parameters[name] = value;
         public float GetFloat(string name) => parameters.TryGetValue(name, out var v) && v is float f ? f : 0f;
-        public void SetTrigger(string name) => parameters[name] = true;
     }
 }

@@ -11,12 +11,10 @@ namespace UnityEngine
         internal TextAsset(string file)
         {
             name = Path.GetFileNameWithoutExtension(file);
-            bytes = File.ReadAllBytes(file);
             text = File.ReadAllText(file);
         }
 
         public string text { get; }
-        public byte[] bytes { get; }
 
         public override string ToString() => text;
     }

@@ -15,13 +15,11 @@ namespace UnityEngine
         public static float smoothDeltaTime => FrameLength;
         public static float unscaledDeltaTime => FrameLength;
         public static int frameCount { get; internal set; }
-        public static float timeScale { get; set; } = 1f;
 
         internal static void Reset()
         {
             exactTime = 0;
             frameCount = 0;
-            timeScale = 1f;
         }
 
         internal static void NextFrame()
@@ -39,22 +37,16 @@ namespace UnityEngine
 
     public enum KeyCode
     {
-        None = 0,
-        Backspace = 8, Tab = 9, Return = 13, Escape = 27, Space = 32,
-        Alpha0 = 48, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9,
-        A = 97, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
-        Delete = 127,
-        UpArrow = 273, DownArrow, RightArrow, LeftArrow,
-        Menu = 319,
+        Escape = 27,
     }
 
     /// <summary>
     /// The host sets the pointer and keys for the next frame (Press, Move, Release, PressKey); the
-    /// one-frame flags (button down/up, key down) clear at the end of the frame that saw them.
+    /// one-frame flags (button down, key down) clear at the end of the frame that saw them.
     /// </summary>
     public static class Input
     {
-        static bool buttonHeld, buttonDown, buttonUp;
+        static bool buttonHeld, buttonDown;
         static readonly HashSet<KeyCode> keysDown = new HashSet<KeyCode>();
 
         public static Vector3 mousePosition { get; private set; }
@@ -62,9 +54,7 @@ namespace UnityEngine
 
         public static bool GetMouseButtonDown(int button) => button == 0 && buttonDown;
         public static bool GetMouseButton(int button) => button == 0 && buttonHeld;
-        public static bool GetMouseButtonUp(int button) => button == 0 && buttonUp;
         public static bool GetKeyDown(KeyCode key) => keysDown.Contains(key);
-        public static bool GetKey(KeyCode key) => keysDown.Contains(key);
 
         /// <summary>Mouse button 0 goes down at position.</summary>
         public static void Press(Vector2 position)
@@ -79,7 +69,6 @@ namespace UnityEngine
         /// <summary>Mouse button 0 goes up where it is.</summary>
         public static void Release()
         {
-            if (buttonHeld) buttonUp = true;
             buttonHeld = false;
         }
 
@@ -89,7 +78,6 @@ namespace UnityEngine
         internal static void EndFrame()
         {
             buttonDown = false;
-            buttonUp = false;
             keysDown.Clear();
         }
 

@@ -136,8 +136,6 @@ namespace UnityEngine
             return current;
         }
 
-        public int GetSiblingIndex() => parentField is null ? 0 : parentField.children.IndexOf(this);
-
         public void SetSiblingIndex(int index)
         {
             if (parentField is null) return;

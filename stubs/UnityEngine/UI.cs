@@ -118,33 +118,8 @@ namespace UnityEngine.UI
         }
     }
 
-    public class Toggle : Selectable, IPointerClickHandler
+    public class Toggle : Selectable
     {
-        [Serializable]
-        public class ToggleEvent : UnityEvent<bool> { }
-
-        [SerializeField] bool isOnValue = true;
-        public ToggleEvent onValueChanged = new ToggleEvent();
-
-        /// <summary>Setting a new value raises onValueChanged.</summary>
-        public bool isOn
-        {
-            get => isOnValue;
-            set
-            {
-                if (isOnValue == value) return;
-                isOnValue = value;
-                onValueChanged.Invoke(value);
-            }
-        }
-
-        public virtual void OnPointerClick(PointerEventData eventData)
-        {
-            Guard(() =>
-            {
-                if (Press()) isOn = !isOn;
-            });
-        }
     }
 
     public class Slider : Selectable
