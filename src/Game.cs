@@ -129,7 +129,6 @@ public class Game : MonoBehaviour
     /// </summary>
     public void ResetMultiplayerGame() {
         MaterialsData materialsData = MaterialsData.Instance;
-        AppData.Instance.isOpponentReady = false;
         mainCamera.Reset();
         heroes.Reset();
 		heroesOpponent.Reset ();
@@ -171,6 +170,9 @@ public class Game : MonoBehaviour
     /// </summary>
     private void OnTapStartMatchButton(GameObject go) {
         if (EnergyController.Instance.TryStartMultiPlayer()) {
+            // Cleared when a search starts, so an opponent's ready signal that comes early in the
+            // countdown is kept until the countdown ends.
+            AppData.Instance.isOpponentReady = false;
             GameplayController.Instance.TrySearchingOpponentMPGame();
 			objects.GenerateHash (false, true);
             SocialController.Instance.PhotonConnect();

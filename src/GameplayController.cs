@@ -73,6 +73,7 @@ public class GameplayController : MonoBehaviour
 
 	private bool _isFlying = false;
 	private bool _isGameOver = false;
+	private bool _isCountdownEnded = false;
 
 	private Heroes _heroes;
 	private HeroesOpponent _heroesOpponent;
@@ -164,6 +165,7 @@ public class GameplayController : MonoBehaviour
 
 		_isFlying = false;
 		_isGameOver = false;
+		_isCountdownEnded = false;
 
 		StartCoroutine (TextEffectsController.Instance.HideEffect (0f));
 	}
@@ -523,6 +525,9 @@ public class GameplayController : MonoBehaviour
 				_heroes.isFinished = true;
 				_heroes.finishGameTime = gameTime;
 				_heroes.InputAccess = 0;
+				if (_heroesOpponent.isFinished) {
+					AllHeroesFinished ();
+				}
 
 				_socialController.photonClient.SendEventHeroesIsFinished (gameTime);
 			}
@@ -573,6 +578,7 @@ public class GameplayController : MonoBehaviour
 
 	private void OnCountdownAnimationEnd ()
 	{
+		_isCountdownEnded = true;
 		_socialController.user.matchStatus = MatchStatus.Unknown;
 		_socialController.opponent.matchStatus = MatchStatus.Unknown;
 
@@ -588,7 +594,7 @@ public class GameplayController : MonoBehaviour
 	public void OnHeroesOpponentReady ()
 	{
 		AppData.Instance.isOpponentReady = true;
-		if (status == GameplayStatus.MultiPlayerCountdown) {
+		if (_isCountdownEnded && status == GameplayStatus.MultiPlayerCountdown) {
 			StartCoroutine (GameStart (true));
 		}
 	}

@@ -67,12 +67,20 @@ public class LeaderboardPanel : MonoBehaviour
 
         List<System.Action> loadPictureActions = new List<System.Action>();
 
+        // The rows are taken in their order before the loop, since it moves each row it fills.
+        List<Transform> rows = new List<Transform>();
+        foreach (Transform row in contentTransform)
+        {
+            rows.Add(row);
+        }
+
         foreach (LeaderboardUser user in usersList)
         {
             GameObject go = null;
-            if (index < contentTransform.childCount)
+            if (index < rows.Count)
             {
-                go = contentTransform.GetChild(index).gameObject;
+                go = rows[index].gameObject;
+                go.SetActive(true);
             }
             else
             {
@@ -169,9 +177,9 @@ public class LeaderboardPanel : MonoBehaviour
 
         // Extra rows from an earlier, longer list are hidden rather than destroyed so that they
         // can be reused.
-        for (int i=index;i < contentTransform.childCount; i++)
+        for (int i=index;i < rows.Count; i++)
         {
-            contentTransform.GetChild(i).gameObject.SetActive(false);
+            rows[i].gameObject.SetActive(false);
         }
 
         // Picture loads are started only after every row is laid out, beginning with the last

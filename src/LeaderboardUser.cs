@@ -27,7 +27,7 @@ public class LeaderboardUser : FacebookBaseUser {
             // before it is the surname and the tag is dropped. For example, "Ann Marie Lee #12"
             // gives "Ann Marie" and "Lee", and "Ann #12" gives an empty first name and "Ann". A
             // one-word name leaves both names unchanged.
-            string[] names = lud.displayName.Split (' ');
+            string[] names = lud.displayName.Split (new char[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
             if (names.Length > 1) {
                 bool poorPlayerExistence = false;
                 if (names [names.Length - 1].Substring (0, 1) == "#") {

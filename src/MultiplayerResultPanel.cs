@@ -103,8 +103,14 @@ public class MultiplayerResultPanel : MonoBehaviour
         if (gameplayStatus == GameplayStatus.MultiPlayerOverVictoryData || gameplayStatus == GameplayStatus.MultiPlayerOverDefeatData)
         {
 			StartCoroutine(ratingCountNumber.StartCounter(0.5f));
-	        StartCoroutine(userDetailCountNumber.StartCounter(0.7f));
-	        StartCoroutine(opponentDetailCountNumber.StartCounter(0.7f));
+	        if(userDetailCountNumber)
+	        {
+	            StartCoroutine(userDetailCountNumber.StartCounter(0.7f));
+	        }
+	        if(opponentDetailCountNumber)
+	        {
+	            StartCoroutine(opponentDetailCountNumber.StartCounter(0.7f));
+	        }
 		}
 
     }

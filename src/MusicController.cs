@@ -114,7 +114,7 @@ public class MusicController : MonoBehaviour
     {
         if (gameStatus == GameplayStatus.SinglePlayerPlay)
         {
-            Instance.volume = 0.5f;
+            Instance.volume = Consts.gameVolume;
         }
         else if (gameStatus == GameplayStatus.SinglePlayerOver || gameStatus == GameplayStatus.SinglePlayerOverHighScore
             || gameStatus == GameplayStatus.SinglePlayerPause)

@@ -4,5 +4,6 @@
 public enum MusicStatus
 {
     Menu,
-    SinglePlayer
+    SinglePlayer,
+    MultiPlayer
 }

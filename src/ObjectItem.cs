@@ -32,9 +32,9 @@ public class ObjectItem
 		var index = 1;
 		int.TryParse(longTypeIndex[1], out index);
 
-		_type = GetLongType(longTypeIndex[0]);
 		_index = index;
 		_angleIndex = angle;
+		_type = GetLongType(longTypeIndex[0]);
 		_shortType = longTypeIndex[0];
 	}
     
@@ -129,11 +129,7 @@ public class ObjectItem
 		return longType;
 	}
 
-	/// <summary>
-	/// This declaration hides object.ToString rather than overriding it, so only calls made through
-	/// an ObjectItem reference reach it.
-	/// </summary>
-	public string ToString()
+	public override string ToString()
 	{
 		return Hash();
 	}

@@ -124,8 +124,7 @@ public class Objects : UnityEngine.MonoBehaviour
         {
             if (reuseObjects.Count > 0)
             {
-                // Takes the first free object; an empty pool logs an error and only stars and
-                // obstacles are grown, so a booster pool can run dry.
+                // Takes the first free object; an empty pool logs an error and is grown by one.
                 reuseObject = reuseObjects[0];
                 reuseObjects.RemoveAt(0);
             }
@@ -139,6 +138,14 @@ public class Objects : UnityEngine.MonoBehaviour
                 else if (groupName.Contains(AbstractBaseObject<Obstacle>.Type()))
                 {
                     reuseObject = this.GenerateReuseObstacle(groupName);
+                }
+                else if (groupName.Contains(AbstractBaseObject<SpeedBoosterUp>.Type()))
+                {
+                    reuseObject = this.GenerateReuseSpeedBoosterUp(groupName);
+                }
+                else if (groupName.Contains(AbstractBaseObject<SpeedBoosterDown>.Type()))
+                {
+                    reuseObject = this.GenerateReuseSpeedBoosterDown(groupName);
                 }
             }
             _usedGameObjects.Add(reuseObject);

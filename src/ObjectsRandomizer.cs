@@ -129,9 +129,8 @@ public class ObjectsRandomizer {
 		// выбор модельки для созданного объекта
 		randomObjectModel = UnityEngine.Random.Range(0, 8);
 		
-		// Star models are picked from 1 to Length-1, unlike the other types which go up to Length.
 		if(resultObject == Star.Type()) {
-			objectModel = UnityEngine.Random.Range(1, objects.stars.Length);
+			objectModel = UnityEngine.Random.Range(1, objects.stars.Length + 1);
 		}
 		
 		if(resultObject == Obstacle.Type()) {

@@ -168,8 +168,8 @@ public class PhotonBaseClient : LoadBalancingClient
                     if (CurrentRoom != null)
                     {
                         // CreateGame's response sets isCreator before this Join event arrives, so
-                        // only the room owner raises GameCreated.
-                        if (isCreator)
+                        // only the room owner raises GameCreated, on its own join.
+                        if (isCreator && CurrentRoom.PlayerCount == 1)
                         {
                             OnGameCreated(EventArgs.Empty);
                         }

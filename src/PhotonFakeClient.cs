@@ -157,7 +157,7 @@ public class PhotonFakeClient : PhotonBaseClient
     {
         // Ends the match as soon as the accelerating opponent reaches the finish;
         // SendEventHeroesIsFinished then sees Over and does nothing.
-        if (Game.Instance.heroesOpponent.isAccelerating)
+        if (Game.Instance.heroesOpponent.isAccelerating && state != FakeState.Over)
         {
             GameplayController.Instance.OnHeroesOpponentFinished(GameplayController.Instance.gameTime);
             state = FakeState.Over;

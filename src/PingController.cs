@@ -24,12 +24,13 @@ public class PingController : MonoBehaviour
     }
 
     /// <summary>
-    /// Pings each server in turn. A ping is abandoned once it has run longer than the best so far.
-    /// Time is summed frame deltas, so its resolution is one frame.
+    /// Pings each server in turn. A ping is abandoned once it has run longer than the best so far,
+    /// or than 2 s; when no server answers in time, the first region is taken. Time is summed frame
+    /// deltas, so its resolution is one frame.
     /// </summary>
     private IEnumerator PingAllRegions(GetBestRegionCallback callback)
     {
-        float minPingTime = float.MaxValue;
+        float minPingTime = 2f;
         int minPingIndex = 0;
 
         for (var i = 0; i < _servers.Length; i++)

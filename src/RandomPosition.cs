@@ -27,6 +27,6 @@ public class RandomPosition : MonoBehaviour {
 		Vector3 pos = new Vector3 (Time.deltaTime * Mathf.Sin (Time.time+rangeX) * x, 
 			Time.deltaTime * Mathf.Sin (Time.time+rangeY) * y, Time.deltaTime * Mathf.Sin (Time.time+rangeZ) * z);
 
-		transform.position = transform.position + (pos*Time.deltaTime);
+		transform.position = transform.position + pos;
 	}
 }

@@ -276,7 +276,7 @@ public class SocialController : MonoBehaviour {
           UserDataChanged(socialUser);
         }
 
-        if (index != 3) {
+        if (index != 3 && user.Equals(socialUser)) {
           TryRequestRatingReset();
         }
       }
@@ -559,7 +559,7 @@ public class SocialController : MonoBehaviour {
 
     StopAllCoroutines();
     if (opponent == null) {
-      StartCoroutine(CheckOpponent());
+      StartCoroutine("CheckOpponent");
     }
   }
 

@@ -47,6 +47,7 @@ public class TutorialController : MonoBehaviour
         // tutorial never started or already finished.
         Game.Instance.heroes.InputMovedLeft -= OnInputMoveLeft;
         Game.Instance.heroes.InputMovedRight -= OnInputMoveRight;
+        Game.Instance.heroes.ScoreChanged -= OnScoreChanged;
     }
 
     #region Internal methods

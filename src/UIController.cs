@@ -725,6 +725,7 @@ public class UIController : MonoBehaviour
 		aboutPanel.gameObject.SetActive(false);
 		optionsPanel.gameObject.SetActive(false);
 		rateAppPanel.gameObject.SetActive(false);
+		leaderboardPanel.gameObject.SetActive(false);
 	}
 	
 	public void ShowWelcomePanel()

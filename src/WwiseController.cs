@@ -193,9 +193,9 @@ public class WwiseController : MonoBehaviour {
 		if (gameStatus == GameplayStatus.SinglePlayerPlay && _musicStatus != MusicStatus.SinglePlayer) {
 			_musicStatus = MusicStatus.SinglePlayer;
 			PlaySinglePlayerMusic();
-		} else if (gameStatus == GameplayStatus.MultiPlayerPlay && _musicStatus != MusicStatus.SinglePlayer) {
-			_musicStatus = MusicStatus.SinglePlayer;
-			PlaySinglePlayerMusic();
+		} else if (gameStatus == GameplayStatus.MultiPlayerPlay && _musicStatus != MusicStatus.MultiPlayer) {
+			_musicStatus = MusicStatus.MultiPlayer;
+			PlayMultiPlayerMusic();
 		} else {
 			_musicStatus = MusicStatus.Menu;
 		}

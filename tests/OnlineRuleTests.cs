@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Text.Json.Nodes;
+using System.Text.RegularExpressions;
 using ExitGames.Client.Photon;
 using ExitGames.Client.Photon.LoadBalancing;
 using PlayFab.ClientModels;
@@ -100,6 +101,7 @@ public class OnlineRuleTests : OnlineTest
         {
             account["DisplayName"] = null;
             account["ReadOnlyData"] = new JsonObject { ["Rating"] = "1300", ["WinPart"] = "30", ["LosePart"] = "-20" };
+            account.Parent.AsArray().Add(new JsonObject { ["PlayFabId"] = "P1", ["ReadOnlyData"] = new JsonObject { ["Rating"] = "1100" } });
         });
         SignIn();
         SocialUser user = SocialController.Instance.user;
@@ -107,6 +109,10 @@ public class OnlineRuleTests : OnlineTest
         Assert.Contains("Ann L. | 1300 | VS", Look());
         Assert.Equal("1300", ReadOnlyData("Rating"));
         Assert.StartsWith("Ann Lee #", SocialController.Instance.displayName);
+
+        SocialController.Instance.TryGetUserData(new FacebookOpponent { playFabID = "P1" });
+        player.Wait(0.1f);
+        Assert.Equal("1300", ReadOnlyData("Rating"));
 
         EditAccount(account => account["ReadOnlyData"].AsObject().Remove("LosePart"));
         SignIn();
@@ -156,6 +162,16 @@ public class OnlineRuleTests : OnlineTest
         SocialController.Instance.photonClient.isCreator = false;
         FinishHeroes();
         player.Wait(3);
+        Assert.Equal(GameplayStatus.MultiPlayerOverDefeatData, gameplay.status);
+
+        Tap("MPResultCloseButton");
+        Race();
+        Vector3 position = game.heroesOpponent.transform.position;
+        position.z = gameplay.finishScore * 20 + 50;
+        game.heroesOpponent.transform.position = position;
+        Engine.Step();
+        game.heroes.life = -1;
+        player.Wait(4);
         Assert.Equal(GameplayStatus.MultiPlayerOverDefeatData, gameplay.status);
 
         Tap("MPResultCloseButton");
@@ -290,11 +306,35 @@ public class OnlineRuleTests : OnlineTest
     }
 
     [Fact]
+    public void LeaderboardRowsFollowARefreshThatShrinksAndOneThatGrows()
+    {
+        SignIn();
+        Tap("LeaderboardButton");
+        player.Wait(1);
+        LeaderboardController leaderboard = LeaderboardController.Instance;
+        string Refresh(params int[] ratings)
+        {
+            leaderboard.Clear();
+            for (int i = 0; i < ratings.Length; i++)
+            {
+                leaderboard.AddLeaderboardUserData(new LeaderboardUserData { statValue = ratings[i], position = i + 1 });
+            }
+            leaderboard.LedearboardUpdateAccountInfo(new Dictionary<string, UserFacebookInfo>());
+            player.Wait(0.1f);
+            return string.Join(" ", Regex.Matches(Look(), @"\| (\d+) \| \.\.\. \| \.\.\. \| (\d+)").Select(m => m.Groups[1] + ":" + m.Groups[2]));
+        }
+        Assert.Equal("1:1300 2:1200 3:1100", Refresh(1300, 1200, 1100));
+        Assert.Equal("1:1250 2:1150", Refresh(1250, 1150));
+        Assert.Equal("1:1400 2:1300 3:1200", Refresh(1400, 1300, 1200));
+    }
+
+    [Fact]
     public void LeaderboardUserTakesNamesFromTheDisplayNameWithoutItsTag()
     {
         Assert.Equal(("Ann Marie", "Lee"), Names("Ann Marie Lee #12"));
         Assert.Equal(("", "Ann"), Names("Ann #12"));
         Assert.Equal(("Bob", "Stone"), Names("Bob Stone"));
+        Assert.Equal(("Ann", "Lee"), Names("Ann Lee "));
         Assert.Equal(("", ""), Names("Solo"));
 
         LeaderboardUser user = new LeaderboardUser();

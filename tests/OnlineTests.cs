@@ -66,9 +66,14 @@ public class OnlineTests : OnlineTest
         string countdown = Look();
         Assert.Equal(AnimationState.LobbyCountdown, player.AnimState);
         Assert.Matches(@"Ann L\. \| 1000 \| VS \| \w+ [A-Z]\. \| 1000 \| 9/10", countdown);
+        GameplayController.Instance.OnHeroesOpponentReady();
+        player.Wait(3);
+        Assert.Equal(AnimationState.LobbyCountdown, player.AnimState);
+        Assert.True(AppData.Instance.isOpponentReady);
 
-        player.Wait(8);
+        player.Wait(5);
         Assert.Equal(AnimationState.GameMultiPlayer, player.AnimState);
+        Assert.Contains("Sound event: multi_player_start", Log);
         player.Wait(70);
         Assert.Matches(@"DEFEAT \| RATING \| -25 \| Ann L\. \| 975 \| \w+ [A-Z]\. \| 1025 \|", Look());
         Assert.Contains("\"Rating\": 975", File.ReadAllText(BackendPath));

@@ -38,6 +38,11 @@ public class SinglePlayerRuleTests : GameTest
         Transform shown = objects.GetComponentsInChildren<ObstacleObject>().Single(o => o.name == "Obstacle 2").transform;
         Assert.Equal(37f, shown.position.z);
         Assert.Equal(225f, shown.eulerAngles.z, 3);
+
+        objects.Reset();
+        objects.hash = string.Join(";", Enumerable.Repeat("u-1/0", 25));
+        objects.ShowObjectsRange(0, 25);
+        Assert.Equal(25, objects.GetComponentsInChildren<SpeedBoosterUpObject>().Length);
     }
 
     [Fact]
@@ -70,6 +75,7 @@ public class SinglePlayerRuleTests : GameTest
         List<ObjectItem> first = Picks(0);
         Assert.Equal(1000, Count(first, "Obstacle") + Count(first, "Star"));
         Assert.InRange(Count(first, "Obstacle"), 450, 550);
+        Assert.Equal(new[] { 1, 2 }, first.Where(p => p.type == "Star").Select(p => p.index).Distinct().OrderBy(i => i));
         Assert.InRange(Count(Picks(11), "Obstacle"), 700, 800);
         List<ObjectItem> far = Picks(300);
         Assert.InRange(Count(far, "Group"), 370, 470);
