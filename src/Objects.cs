@@ -319,7 +319,7 @@ public class Objects : UnityEngine.MonoBehaviour
         _hash.Clear();
 
         // The first five segments are always empty, giving the player a clear start.
-        AddToHash(null, 5);
+        AddToHash(null, Consts.firstCountEmptyHash);
 
         if (tutorial)
         {
@@ -335,7 +335,7 @@ public class Objects : UnityEngine.MonoBehaviour
             AddToHash(null, 9);
         }
 
-        for (int i = 0; i < 500; i++)
+        for (int i = 0; i < Consts.hashLength; i++)
         {
             // Gaps after each object shrink with distance: 4 before 35, 3 before 100, then 2.
             int outOfGroup = i < 35 ? 4 : (i < 100 ? 3 : 2);
@@ -351,7 +351,7 @@ public class Objects : UnityEngine.MonoBehaviour
                 // A group is copied item by item with its angles rotated by the random angle
                 // modulo 8; stars become empty slots in multiplayer.
                 var group = _groups[Random.Range(0, _groups.Count)];
-                foreach (var groupObject in @group)
+                foreach (var groupObject in group)
                 {
                     if (groupObject != null)
                     {
@@ -361,9 +361,8 @@ public class Objects : UnityEngine.MonoBehaviour
                         }
                         else
                         {
-                            var g = new ObjectItem(groupObject.type, groupObject.index,
-                                (objectItem.angleIndex + groupObject.angleIndex) % 8);
-                            AddToHash(g, 1);
+                            AddToHash(new ObjectItem(groupObject.type, groupObject.index,
+                                (objectItem.angleIndex + groupObject.angleIndex) % 8), 1);
                         }
                     }
                     else
@@ -394,15 +393,14 @@ public class Objects : UnityEngine.MonoBehaviour
     {
         get
         {
-            var a = _hash.ToArray();
-            var b = a.Select((obj) => { if (obj != null) { return obj.ToString(); } return string.Empty; }).ToArray();
-            return string.Join(";", b);
+            var entries = _hash.Select((obj) => { if (obj != null) { return obj.ToString(); } return string.Empty; }).ToArray();
+            return string.Join(";", entries);
         }
         set
         {
-            var cache = value.Split(';').ToList();
+            var entries = value.Split(';');
             _hash.Clear();
-            foreach (var s in cache)
+            foreach (var s in entries)
             {
                 ObjectItem objectItem = null;
                 // Empty entries decode to null slots, keeping segment indices aligned.
@@ -439,7 +437,7 @@ public class Objects : UnityEngine.MonoBehaviour
     {
         // Segment indices wrap every 500, so the layout repeats; indices past the hash length show
         // nothing.
-        var index = lastRoadindex % 500;
+        var index = lastRoadindex % Consts.hashLength;
         if (index < _hash.Count)
         {
             ObjectItem objectItem = _hash[index];
@@ -450,7 +448,7 @@ public class Objects : UnityEngine.MonoBehaviour
 
     public ObjectItem GetObjectItem(int roadIndex)
     {
-        var index = roadIndex % 500;
+        var index = roadIndex % Consts.hashLength;
         if (index < _hash.Count)
         {
             return _hash[index];
