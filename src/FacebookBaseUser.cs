@@ -61,7 +61,7 @@ public class FacebookBaseUser : SocialUser {
 	public override void LoadPicture(SocialUser.LoadPictureCallback callback) {
 		if(pictureUrl != null) {
 			Game.Instance.StartCoroutine(GraphUtil.LoadImgEnumerator(pictureUrl, delegate(Texture2D obj) {
-				picture = GraphUtil.CreateSprite(obj,100f);
+				picture = GraphUtil.CreateSprite(obj,Consts.avatarPixelsPerUnit);
 				
 				if(callback != null) {
 					callback(true);

@@ -111,7 +111,7 @@ public class FacebookUser : FacebookBaseUser {
 	public override void InviteFriends() {
 		if (FB.IsInitialized == true) {
 			FB.Mobile.AppInvite(new Uri("http://www.publisher.example/get/STRFLY"),
-				new Uri("http://i.imgur.com/zkYlB.jpg"),
+				new Uri(Consts.PreviewImageUrl),
 				delegate(IAppInviteResult result) {
 				if (result.Error != null) {
 

@@ -218,8 +218,8 @@ public class Game : MonoBehaviour
     private void OnGameplayStatusChanged(GameplayStatus gameStatus) {
         bool play = (gameStatus == GameplayStatus.SinglePlayerPlay || gameStatus == GameplayStatus.MultiPlayerPlay);
         heroes.Pause(!play);
-        // 255 grants full input access during play; 0 blocks it in every other status.
-        heroes.InputAccess = (play) ? 255 : 0;
+        // ACCESS_ALL grants full input access during play; ACCESS_NONE blocks it in every other status.
+        heroes.InputAccess = (play) ? Heroes.ACCESS_ALL : Heroes.ACCESS_NONE;
     }
 
     /// <summary>

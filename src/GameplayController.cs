@@ -243,7 +243,7 @@ public class GameplayController : MonoBehaviour
 
 				// Accelerating drains life only in single player, at 0.012 per segment.
 				if (isMultiplayerGame == false && hero.isAccelerating) {
-					hero.life -= 0.012f;
+					hero.life -= Consts.scaleHeroDownValue;
 				}
 
 				if (isMultiplayerGame) {
@@ -411,7 +411,7 @@ public class GameplayController : MonoBehaviour
 	private void OnHeroesCollidedWithStar (object sender, CollideHeroesEventArgs<StarObject> evt)
 	{
 		// Stars always restore life. Sparks are counted only outside the tutorial.
-		_heroes.life += 0.5f;
+		_heroes.life += Consts.scaleHeroUpValue;
 
 		if (AppData.Instance.enableTutorial == false) {
 			AppData.Instance.collectedSparkCount++;
@@ -469,7 +469,7 @@ public class GameplayController : MonoBehaviour
 	private void OnHeroesDead ()
 	{
 		_heroes.isAccelerating = false;
-		_heroes.InputAccess = 0;
+		_heroes.InputAccess = Heroes.ACCESS_NONE;
 	}
 
 	private void OnHeroesCollidedWithFinishIndicator (object sender, CollideHeroesEventArgs<FinishIndicator> evt)
@@ -485,7 +485,7 @@ public class GameplayController : MonoBehaviour
 	{
 		_heroes.isFinished = true;
 		_heroes.finishGameTime = gameTime;
-		_heroes.InputAccess = 0;
+		_heroes.InputAccess = Heroes.ACCESS_NONE;
 		_heroes.isAccelerating = false;
 		if (_heroesOpponent.isFinished) {
 			AllHeroesFinished ();
@@ -524,7 +524,7 @@ public class GameplayController : MonoBehaviour
 			if (_heroes.isFinished == false) {
 				_heroes.isFinished = true;
 				_heroes.finishGameTime = gameTime;
-				_heroes.InputAccess = 0;
+				_heroes.InputAccess = Heroes.ACCESS_NONE;
 				if (_heroesOpponent.isFinished) {
 					AllHeroesFinished ();
 				}
@@ -696,7 +696,7 @@ public class GameplayController : MonoBehaviour
 	{
 		// A periodic sync goes out only once one event-driven sync has been sent, since -1 means
 		// none yet. After that one follows every 2 s of game time, and never to a fake opponent.
-		if ((_isFlying == true) && (_lastSynchronizeSentTime != -1f) && (_socialController.photonClientType != PhotonClientType.Fake) && ((_lastSynchronizeSentTime + 2f) < gameTime)) {
+		if ((_isFlying == true) && (_lastSynchronizeSentTime != -1f) && (_socialController.photonClientType != PhotonClientType.Fake) && ((_lastSynchronizeSentTime + Consts.PhotonPeriodOfSynchronization) < gameTime)) {
 
 			SendSyncronizeEvent ();
 		} 

@@ -221,9 +221,9 @@ public class Hero : MonoBehaviour
 		
 		HeroMaterialInfo HeroMaterialInfo = MaterialsData.Instance.ActiveMaterialByType(MaterialType.HeroMaterialType) as HeroMaterialInfo;
 		
-		tweenExplosionTint = explosionMaterial.DOColor(HeroMaterialInfo.explosionColor, "_TintColor", 0.25f).SetEase(Ease.OutSine);
-		tweenExplosionParticlesTint = explosionParticlesMaterial.DOColor(HeroMaterialInfo.trailTintColor, "_TintColor", 0.25f).SetEase(Ease.OutSine);
-		tweenExplosionParticlesCore = explosionParticlesMaterial.DOColor(HeroMaterialInfo.trailCoreColor, "_CoreColor", 0.25f).SetEase(Ease.OutSine);
+		tweenExplosionTint = explosionMaterial.DOColor(HeroMaterialInfo.explosionColor, "_TintColor", Consts.speedBoosterHideEffectDuration).SetEase(Ease.OutSine);
+		tweenExplosionParticlesTint = explosionParticlesMaterial.DOColor(HeroMaterialInfo.trailTintColor, "_TintColor", Consts.speedBoosterHideEffectDuration).SetEase(Ease.OutSine);
+		tweenExplosionParticlesCore = explosionParticlesMaterial.DOColor(HeroMaterialInfo.trailCoreColor, "_CoreColor", Consts.speedBoosterHideEffectDuration).SetEase(Ease.OutSine);
 		
 		_boosterStatus = BoosterStatus.None;
 	}

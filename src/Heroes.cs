@@ -254,9 +254,9 @@ public class Heroes : HeroesBase
 	protected void CalcCurrentRotationSpeed()
 	{
 		// Steering speed scales with total speed: 45 gives 4, 85 gives 15, and 65 gives 9.5.
-		float currSpeed = Mathf.Clamp(speed + boosterSpeed, 45, 85f);
-		float scale = Mathf.Max(0, currSpeed - 45) / (85 - 45);
-		_rotationSpeed = Mathf.Lerp(4, 15, scale);
+		float currSpeed = Mathf.Clamp(speed + boosterSpeed, Consts.heroesMinSpeed, Consts.heroesMaxSpeed);
+		float scale = Mathf.Max(0, currSpeed - Consts.heroesMinSpeed) / (Consts.heroesMaxSpeed - Consts.heroesMinSpeed);
+		_rotationSpeed = Mathf.Lerp(Consts.heroesMinRotationSpeed, Consts.heroesMaxRotationSpeed, scale);
 	}
 
 	public void Pause(bool value)
@@ -486,9 +486,9 @@ public class Heroes : HeroesBase
 			}
 			else
 			{
-				speed -= 5;
+				speed += Consts.heroesObstaclesDownSpeed;
 				
-				boosterSpeedDown += -5;
+				boosterSpeedDown += Consts.heroesObstaclesDownSpeed;
 			}
 			
 			base.OnCollided(e);

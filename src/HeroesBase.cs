@@ -32,9 +32,9 @@ public class HeroesBase : GOBehaviour
 	private Vector3 _tempPosition = new Vector3();
 	
 	/// <summary>
-	/// Float close to int.MaxValue; Reset restores it.
+	/// int.MaxValue as a float; Reset restores it.
 	/// </summary>
-	private float _finishGameTime = 2.1474836E+09f;
+	private float _finishGameTime = int.MaxValue;
 	
 	private bool _isAccelerating = true;
 
@@ -47,7 +47,7 @@ public class HeroesBase : GOBehaviour
 	{
 		get { return _speed; }
 		// Speed is always kept within 0..85.
-		set { _speed = (value > 85) ? 85 : (value < 0) ? 0 : value; }
+		set { _speed = (value > Consts.heroesMaxSpeed) ? Consts.heroesMaxSpeed : (value < 0) ? 0 : value; }
 	}
 	
 	public float shear
@@ -116,7 +116,7 @@ public class HeroesBase : GOBehaviour
     public float CalcSpeedWithAcceleration()
     {
     	float accel = CalcAccelerationBySpeed(_speed);
-		float newSpeed = System.Math.Min(_speed + accel * Time.deltaTime, 85);
+		float newSpeed = System.Math.Min(_speed + accel * Time.deltaTime, Consts.heroesMaxSpeed);
 
         return newSpeed;
     }
@@ -127,32 +127,32 @@ public class HeroesBase : GOBehaviour
 	/// </summary>
 	public float CalcAccelerationBySpeed(float speed)
 	{	
-		const float a = 45f;
-		const float b = 85f - 45f;
+		const float minSpeed = Consts.heroesMinSpeed;
+		const float speedRange = Consts.heroesMaxSpeed - Consts.heroesMinSpeed;
 
 		float accel;
 
-		if (speed < a + b * 0.05f)
+		if (speed < minSpeed + speedRange * 0.05f)
 		{
 			accel = 6;
 		}
 		else
-		if (speed < a + b * 0.125f)
+		if (speed < minSpeed + speedRange * 0.125f)
 		{
 			accel = 3;
 		}
 		else
-		if (speed < a + b * 0.25f)
+		if (speed < minSpeed + speedRange * 0.25f)
 		{
 			accel = 2;
 		}
 		else
-		if (speed < a + b * 0.33f)
+		if (speed < minSpeed + speedRange * 0.33f)
 		{
 			accel = 1.05f;
 		}
 		else
-		if (speed < a + b * 0.5f)
+		if (speed < minSpeed + speedRange * 0.5f)
 		{
 			accel = 0.5f;
 		}
@@ -170,26 +170,26 @@ public class HeroesBase : GOBehaviour
 		isDefeat = false;
 		isAccelerating = true;
 		isFinished = false;
-		finishGameTime = 2.1474836E+09f;
+		finishGameTime = int.MaxValue;
 		
 		_isCollided = false;
 		
 		// Reset also deactivates the object, so it waits until it is activated again.
 		transform.position = Game.Instance.mainCamera.offset;
 		
-		speed = 45;
+		speed = Consts.heroesMinSpeed;
 		
 		gameObject.SetActive(false);
 	}
 	
 	public virtual void ApplyBoosterDownSpeed()
 	{
-		speed += -3;
+		speed += Consts.heroesBoosterDownSpeed;
 	}
 	
 	public virtual void ApplyBoosterUpSpeed()
 	{
-		speed += 3;	
+		speed += Consts.heroesBoosterUpSpeed;	
 	}
 	
 	public virtual void OnCollided(CollideHeroesEventArgs<StarObject> e)

@@ -141,7 +141,7 @@ public class HeroesOpponent : HeroesBase
     public void OnCollideWithObstaclesInMP()
     {
         // Subtracts a flat 5 with no floor, so speed may go negative.
-        speed += -5f;
+        speed += Consts.heroesObstaclesDownSpeed;
     }
 
 }

@@ -69,11 +69,11 @@ public class MainCamera : GOBehaviour
 
             // Total speed is clamped to 45 to 85 and mapped onto 0 to 1, so 65 gives a ratio of
             // 0.5 and a field of view of 77.5.
-            var speed = Mathf.Clamp(_heroes.speed + _heroes.boosterSpeed, 45f, 85f);
-            var minSpeed = Mathf.Max(0, speed - 45f);
-            var speedRatio = minSpeed / 40f;
+            var speed = Mathf.Clamp(_heroes.speed + _heroes.boosterSpeed, Consts.heroesMinSpeed, Consts.heroesMaxSpeed);
+            var speedAboveMin = Mathf.Max(0, speed - Consts.heroesMinSpeed);
+            var speedRatio = speedAboveMin / (Consts.heroesMaxSpeed - Consts.heroesMinSpeed);
 
-            _camera.fieldOfView = Mathf.Lerp(70f, 85f, speedRatio);
+            _camera.fieldOfView = Mathf.Lerp(Consts.cameraMinFieldOfView, Consts.cameraMaxFieldOfView, speedRatio);
         }
 
         // Shake runs while either racer coasts or after a multiplayer hit; only x and y are
@@ -135,7 +135,7 @@ public class MainCamera : GOBehaviour
     {
         thisTransform.position = offset;
         thisTransform.rotation = Quaternion.identity;
-        _camera.fieldOfView = 70f;
+        _camera.fieldOfView = Consts.cameraMinFieldOfView;
 
         _isNeedMPShake = false;
         _velocity = Vector3.zero;

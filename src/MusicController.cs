@@ -119,7 +119,7 @@ public class MusicController : MonoBehaviour
         else if (gameStatus == GameplayStatus.SinglePlayerOver || gameStatus == GameplayStatus.SinglePlayerOverHighScore
             || gameStatus == GameplayStatus.SinglePlayerPause)
         {
-            Instance.volume = 0.5f;
+            Instance.volume = Consts.menuVolume;
         }
     }
     #endregion

@@ -183,9 +183,9 @@ public class PhotonBaseClient : LoadBalancingClient
                             {
                                 //gets from current room
                                 Game.Instance.objects.hash = CurrentRoom.CustomProperties[PropKeyHash].ToString();
-                                int dsc = 150;
-                                int.TryParse(CurrentRoom.CustomProperties[PropKeyDistance].ToString(), out dsc);
-                                GameplayController.Instance.finishScore = dsc;
+                                int finishDistance = Consts.PhotonFinishMinScore;
+                                int.TryParse(CurrentRoom.CustomProperties[PropKeyDistance].ToString(), out finishDistance);
+                                GameplayController.Instance.finishScore = finishDistance;
                             }
                             foreach (var item in base.CurrentRoom.Players)
                             {
@@ -328,7 +328,7 @@ public class PhotonBaseClient : LoadBalancingClient
                         _attemptNumber++;
 
                         // From here on this client hosts and waits for others to find its room.
-                        if (_attemptNumber > 5)
+                        if (_attemptNumber > Consts.PhotonTryJoinRoomCount)
                         {
                             CreateRoom();
                         }
@@ -381,7 +381,7 @@ public class PhotonBaseClient : LoadBalancingClient
         // Rating 1..1000 gives level 0 and distance 150, and 1001..2000 gives 200. The joiner
         // never calls this; it reads the creator's value from the room.
         int level = (SocialController.Instance.user.rating - 1) / 1000; // rating 5000 -> level 4 -> distance = 150 + 4*50 = 350
-        return 150 + (level * 50);
+        return Consts.PhotonFinishMinScore + (level * Consts.PhotonFinishScoreStep);
     }
 
     private void CreateRoom()
@@ -397,18 +397,16 @@ public class PhotonBaseClient : LoadBalancingClient
         // JoinRoom cannot see it.
         roomParams.Add("C0", SocialController.Instance.user.rating);
 
-        string[] array = new string[] { "C0" };
-
         RoomOptions roomOptions = new RoomOptions
         {
             IsOpen = true,
             IsVisible = true,
             EmptyRoomTtl = 0,
-            MaxPlayers = 2,
+            MaxPlayers = Consts.PhotonMaxPlayersInRoom,
             CustomRoomProperties = roomParams,
-            CustomRoomPropertiesForLobby = array
+            CustomRoomPropertiesForLobby = new string[] { "C0" }
         };
-        TypedLobby typedLobby = new TypedLobby("Main", LobbyType.SqlLobby);
+        TypedLobby typedLobby = new TypedLobby(Consts.PhotonLobbyName, LobbyType.SqlLobby);
 
         OpCreateRoom(null, roomOptions, typedLobby);
     }
@@ -417,16 +415,16 @@ public class PhotonBaseClient : LoadBalancingClient
     {
         // Each failed random join widens the rating window by 300 either way. Example: rating 2000
         // on attempt 2 gives delta 600, so the filter is 1400..2600, clamped to 1..5000.
-        int delta = 300 * _attemptNumber;
-        TypedLobby typedLobby = new TypedLobby("Main", LobbyType.SqlLobby);
+        int delta = Consts.PlayFabShearRating * _attemptNumber;
+        TypedLobby typedLobby = new TypedLobby(Consts.PhotonLobbyName, LobbyType.SqlLobby);
 
         int rating = SocialController.Instance.user.rating;
-        int min = Mathf.Max(1, rating - delta);
-        int max = Mathf.Min(5000, rating + delta);
+        int min = Mathf.Max(Consts.PlayFabMinRating, rating - delta);
+        int max = Mathf.Min(Consts.PlayFabMaxRating, rating + delta);
         // Filters on the "C0" room property that CreateRoom publishes to the lobby.
         string sqlLobbyFilter = "C0 >= " + min + " AND C0 <= " + max;
 
-        OpJoinRandomRoom(null, 2, MatchmakingMode.FirstInFirstOut, typedLobby, sqlLobbyFilter);
+        OpJoinRandomRoom(null, Consts.PhotonMaxPlayersInRoom, MatchmakingMode.FirstInFirstOut, typedLobby, sqlLobbyFilter);
     }
 
     public virtual void SendEventReadyToStart()

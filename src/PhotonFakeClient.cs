@@ -170,7 +170,7 @@ public class PhotonFakeClient : PhotonBaseClient
         // chance is compared with an integer 0..99, so these hit on about 1% and 4% of obstacles.
         // Higher-rated players meet a cleaner opponent.
         int level = 5 - (SocialController.Instance.user.rating - 1) / 1000;
-        _obstaclesCollideChance = 0.75f * level;
+        _obstaclesCollideChance = Consts.PhotonOpponentObstaclesCollideRatio * level;
     }
     #endregion
 }

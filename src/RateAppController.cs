@@ -128,7 +128,7 @@ public class RateAppController : MonoBehaviour
         }
         double seconds = timeSpan.TotalSeconds;
 
-        if (AppData.Instance.gamesPlayedCount >= 5 && seconds > 180)
+        if (AppData.Instance.gamesPlayedCount >= Consts.rateAppWaitForGamesCount && seconds > Consts.rateAppWaitForNextInSeconds)
         {
             return true;
         }

@@ -30,7 +30,7 @@ public class ShopRefillEnergyButton : ShopCurrencyItemButton
         {
             interactable = false;
             counterRefill = 1;
-            costRefill = 20;
+            costRefill = Consts.costRefillOneEnergy;
         }
         else
         {
@@ -39,7 +39,7 @@ public class ShopRefillEnergyButton : ShopCurrencyItemButton
             // Keeps the displayed count within 1..maxEnergy and cost within 20..maxEnergy*20; with
             // maxEnergy 5 a cost of 150 shows as 100.
             counterRefill = Mathf.Clamp(counterRefill, 1, energyController.maxEnergy);
-            costRefill = Mathf.Clamp(costRefill, 20, energyController.maxEnergy * 20);
+            costRefill = Mathf.Clamp(costRefill, Consts.costRefillOneEnergy, energyController.maxEnergy * Consts.costRefillOneEnergy);
         }
 
         string btnText = string.Empty;

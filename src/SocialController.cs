@@ -294,7 +294,7 @@ public class SocialController : MonoBehaviour {
       opponentPlayfabId = opponentPlayfabId,
     };
     request.RevisionSelection = CloudScriptRevisionOption.Specific;
-    request.SpecificRevision = 11;
+    request.SpecificRevision = Consts.PlayFabScriptRevision;
     request.GeneratePlayStreamEvent = true;
 
     PlayFabClientAPI.ExecuteCloudScript(request, result => {
@@ -308,7 +308,7 @@ public class SocialController : MonoBehaviour {
     ExecuteCloudScriptRequest request = new ExecuteCloudScriptRequest();
     request.FunctionName = "CalcRatingWithFakeOpponent";
     request.RevisionSelection = CloudScriptRevisionOption.Specific;
-    request.SpecificRevision = 11;
+    request.SpecificRevision = Consts.PlayFabScriptRevision;
     request.GeneratePlayStreamEvent = true;
 
     PlayFabClientAPI.ExecuteCloudScript(request, result => {
@@ -331,7 +331,7 @@ public class SocialController : MonoBehaviour {
     ExecuteCloudScriptRequest request = new ExecuteCloudScriptRequest();
     request.FunctionName = "RatingReset";
     request.RevisionSelection = CloudScriptRevisionOption.Specific;
-    request.SpecificRevision = 11;
+    request.SpecificRevision = Consts.PlayFabScriptRevision;
     request.GeneratePlayStreamEvent = true;
 
     PlayFabClientAPI.ExecuteCloudScript(request, result => {
@@ -361,7 +361,7 @@ public class SocialController : MonoBehaviour {
       opponentPlayfabId = opponent.playFabID,
     };
     request.RevisionSelection = CloudScriptRevisionOption.Specific;
-    request.SpecificRevision = 11;
+    request.SpecificRevision = Consts.PlayFabScriptRevision;
     request.GeneratePlayStreamEvent = true;
 
     PlayFabClientAPI.ExecuteCloudScript(request, result => {
@@ -383,7 +383,7 @@ public class SocialController : MonoBehaviour {
       isUserWin = isUserWin,
     };
     request.RevisionSelection = CloudScriptRevisionOption.Specific;
-    request.SpecificRevision = 11;
+    request.SpecificRevision = Consts.PlayFabScriptRevision;
     request.GeneratePlayStreamEvent = true;
 
     PlayFabClientAPI.ExecuteCloudScript(request, result => {
@@ -486,7 +486,7 @@ public class SocialController : MonoBehaviour {
     };
 
     request.RevisionSelection = CloudScriptRevisionOption.Specific;
-    request.SpecificRevision = 11;
+    request.SpecificRevision = Consts.PlayFabScriptRevision;
     request.GeneratePlayStreamEvent = true;
 
     PlayFabClientAPI.ExecuteCloudScript(request, result => {
@@ -575,7 +575,7 @@ public class SocialController : MonoBehaviour {
   }
 
   private IEnumerator CheckOpponent() {
-    yield return new WaitForSeconds(15.0f);
+    yield return new WaitForSeconds(Consts.waitOpponentInSeconds);
     if (opponent == null) {
       _photonClient.TryDisconnect();
       _photonClientType = PhotonClientType.Fake;

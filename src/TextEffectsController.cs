@@ -47,7 +47,7 @@ public class TextEffectsController : MonoBehaviour
         }
         effectItem.text.text = effectText;
         effectItem.text.gameObject.SetActive(true);
-        StartCoroutine(HideEffect(2.5f));
+        StartCoroutine(HideEffect(Consts.textEffectDuration));
     }
 
     /// <summary>

@@ -65,9 +65,10 @@ public class TutorialController : MonoBehaviour
         Game.Instance.ResetGame();
         UIController.Instance.Reset();
         UIController.Instance.ShowWelcomePanel();
-        // InputAccess values used in this class: 0 between steps and during tap waits, 2 while
-        // waiting for the right move, 1 for the left move, and 255 once the tutorial ends.
-        Game.Instance.heroes.InputAccess = 0;
+        // InputAccess values used in this class: ACCESS_NONE between steps and during tap waits,
+        // ACCESS_RIGHT while waiting for the right move, ACCESS_LEFT for the left move, and
+        // ACCESS_ALL once the tutorial ends.
+        Game.Instance.heroes.InputAccess = Heroes.ACCESS_NONE;
     }
 
     private void OnTapSinglePlayerButtonEvent(GameObject button)
@@ -93,7 +94,7 @@ public class TutorialController : MonoBehaviour
             Game.Instance.heroes.InputMovedLeft += OnInputMoveLeft;
             Game.Instance.heroes.InputMovedRight += OnInputMoveRight;
             Game.Instance.heroes.ScoreChanged += OnScoreChanged;
-            Game.Instance.heroes.InputAccess = 0;
+            Game.Instance.heroes.InputAccess = Heroes.ACCESS_NONE;
 
 
             // Wwise event names must match events in the loaded sound bank.
@@ -117,7 +118,7 @@ public class TutorialController : MonoBehaviour
             Game.Instance.heroes.Pause(false);
             tapLeftTransform.gameObject.SetActive(false);
             swipeLeftTransform.gameObject.SetActive(false);
-            Game.Instance.heroes.InputAccess = 0;
+            Game.Instance.heroes.InputAccess = Heroes.ACCESS_NONE;
             _state = TutorialController.NORMAL;
         }
     }
@@ -130,7 +131,7 @@ public class TutorialController : MonoBehaviour
             Game.Instance.heroes.Pause(false);
             swipeRightTransform.gameObject.SetActive(false);
             tapRightTransform.gameObject.SetActive(false);
-            Game.Instance.heroes.InputAccess = 0;
+            Game.Instance.heroes.InputAccess = Heroes.ACCESS_NONE;
             _state = TutorialController.NORMAL;
         }
     }
@@ -145,7 +146,7 @@ public class TutorialController : MonoBehaviour
         {
             // The hero is not paused here. It keeps running with only the right move allowed until
             // the move comes or score 5 freezes it.
-            Game.Instance.heroes.InputAccess = 2;
+            Game.Instance.heroes.InputAccess = Heroes.ACCESS_RIGHT;
             if (AppData.Instance.controlType == UserControlType.Tap)
             {
                 tapRightTransform.gameObject.SetActive(true);
@@ -170,7 +171,7 @@ public class TutorialController : MonoBehaviour
         }
         else if (score == 7)
         {
-            Game.Instance.heroes.InputAccess = 1;
+            Game.Instance.heroes.InputAccess = Heroes.ACCESS_LEFT;
             if (AppData.Instance.controlType == UserControlType.Tap)
             {
                 tapLeftTransform.gameObject.SetActive(true);
@@ -198,7 +199,7 @@ public class TutorialController : MonoBehaviour
             Game.Instance.heroes.isRun = false;
             Game.Instance.heroes.Pause(true);
             // Input stays blocked; Update waits for a tap to resume.
-            Game.Instance.heroes.InputAccess = 0;
+            Game.Instance.heroes.InputAccess = Heroes.ACCESS_NONE;
             _state = TutorialController.WAIT_COLLECT_SPARK;
 
             AkSoundEngine.PostEvent("tutorial_freeze", Game.Instance.gameObject);
@@ -208,7 +209,7 @@ public class TutorialController : MonoBehaviour
             collectSpeedUpTransform.gameObject.SetActive(true);
             Game.Instance.heroes.isRun = false;
             Game.Instance.heroes.Pause(true);
-            Game.Instance.heroes.InputAccess = 0;
+            Game.Instance.heroes.InputAccess = Heroes.ACCESS_NONE;
             _state = TutorialController.WAIT_COLLECT_SPEED_UP;
 
             AkSoundEngine.PostEvent("tutorial_freeze", Game.Instance.gameObject);
@@ -218,7 +219,7 @@ public class TutorialController : MonoBehaviour
             collectSpeedDownTransform.gameObject.SetActive(true);
             Game.Instance.heroes.isRun = false;
             Game.Instance.heroes.Pause(true);
-            Game.Instance.heroes.InputAccess = 0;
+            Game.Instance.heroes.InputAccess = Heroes.ACCESS_NONE;
             _state = TutorialController.WAIT_COLLECT_SPEED_DOWN;
 
             AkSoundEngine.PostEvent("tutorial_freeze", Game.Instance.gameObject);
@@ -228,7 +229,7 @@ public class TutorialController : MonoBehaviour
             justFlyTextTransform.gameObject.SetActive(true);
             Game.Instance.heroes.isRun = false;
             Game.Instance.heroes.Pause(true);
-            Game.Instance.heroes.InputAccess = 0;
+            Game.Instance.heroes.InputAccess = Heroes.ACCESS_NONE;
             _state = TutorialController.WAIT_INPUT_TAP;
             // The score-driven part ends here. Only the tap wait in Update remains.
             Game.Instance.heroes.InputMovedLeft -= OnInputMoveLeft;
@@ -251,7 +252,7 @@ public class TutorialController : MonoBehaviour
                 Game.Instance.heroes.isRun = true;
                 Game.Instance.heroes.Pause(false);
                 _state = TutorialController.NORMAL;
-                // InputAccess stays 0 for 0.1 s before EnableHeroesAccess sets it to 255.
+                // InputAccess stays ACCESS_NONE for 0.1 s before EnableHeroesAccess sets it to ACCESS_ALL.
                 StartCoroutine(EnableHeroesAccess(0.1f));
 
                 // Clearing the flag ends the tutorial. The reset button sets it again, and the
@@ -270,7 +271,7 @@ public class TutorialController : MonoBehaviour
                 collectSparksTransform.gameObject.SetActive(false);
                 Game.Instance.heroes.isRun = true;
                 Game.Instance.heroes.Pause(false);
-                Game.Instance.heroes.InputAccess = 0;
+                Game.Instance.heroes.InputAccess = Heroes.ACCESS_NONE;
                 _state = TutorialController.NORMAL;
 
                 AkSoundEngine.PostEvent("tutorial_run", Game.Instance.gameObject);
@@ -283,7 +284,7 @@ public class TutorialController : MonoBehaviour
                 collectSpeedUpTransform.gameObject.SetActive(false);
                 Game.Instance.heroes.isRun = true;
                 Game.Instance.heroes.Pause(false);
-                Game.Instance.heroes.InputAccess = 0;
+                Game.Instance.heroes.InputAccess = Heroes.ACCESS_NONE;
                 _state = TutorialController.NORMAL;
 
                 AkSoundEngine.PostEvent("tutorial_run", Game.Instance.gameObject);
@@ -296,7 +297,7 @@ public class TutorialController : MonoBehaviour
                 collectSpeedDownTransform.gameObject.SetActive(false);
                 Game.Instance.heroes.isRun = true;
                 Game.Instance.heroes.Pause(false);
-                Game.Instance.heroes.InputAccess = 0;
+                Game.Instance.heroes.InputAccess = Heroes.ACCESS_NONE;
                 _state = TutorialController.NORMAL;
 
                 AkSoundEngine.PostEvent("tutorial_run", Game.Instance.gameObject);
@@ -305,12 +306,12 @@ public class TutorialController : MonoBehaviour
     }
 
     /// <summary>
-    /// Sets InputAccess to 255, the value this class uses once the tutorial is over.
+    /// Sets InputAccess to ACCESS_ALL, the value this class uses once the tutorial is over.
     /// </summary>
     private IEnumerator EnableHeroesAccess(float waitInSeconds = 0.01f)
     {
         yield return new WaitForSeconds(waitInSeconds);
-        Game.Instance.heroes.InputAccess = 255;
+        Game.Instance.heroes.InputAccess = Heroes.ACCESS_ALL;
     }
     #endregion
 }

@@ -524,12 +524,12 @@ public class UIController : MonoBehaviour
 	
 	private void OnTapAboutFacebookButton(GameObject go)
 	{
-		Application.OpenURL("http://facebook.com/examplestudio");
+		Application.OpenURL(Consts.FacebookAppURL);
 	}
 	
 	private void OnTapAboutTwitterButton(GameObject go)
 	{
-		Application.OpenURL("http://twitter.com/examplestudio");
+		Application.OpenURL(Consts.TwitterAppURL);
 	}
 	
 	private void OnTapMPResultShareButton(GameObject go)
