@@ -25,33 +25,33 @@ public class Comets : MonoBehaviour
 	private void Awake()
 	{
 		// Subscribed in Awake and removed in OnDestroy so the handler never outlives this object.
-		MaterialsData.Instance.MaterialColorsChanged += new MaterialsData.MaterialColorsChangedEvent(OnMaterialColorsChanged);	
+		MaterialsData.Instance.MaterialColorsChanged += OnMaterialColorsChanged;	
 		
 		_position = Vector3.zero;
 	}
 	
 	private void OnDestroy()
 	{
-		MaterialsData.Instance.MaterialColorsChanged -= new MaterialsData.MaterialColorsChangedEvent(OnMaterialColorsChanged);
+		MaterialsData.Instance.MaterialColorsChanged -= OnMaterialColorsChanged;
 	}
 	
 	private void Update()
 	{
-		float Shear = speed * Time.deltaTime;
+		float shear = speed * Time.deltaTime;
 		
-		_position.z -= Shear;
+		_position.z -= shear;
 			
 		container.position = _position;
 		
 		// Index of the band about 10 bands ahead of the heroes, in container-local z. Example:
 		// heroes at z 400, container at z -100 gives 500 / 20 + 10 = 35.
-		int i = (int)((heroesTransform.position.z - container.position.z) / 20) + 10;
+		int bandIndex = (int)((heroesTransform.position.z - container.position.z) / 20) + 10;
 		
 		// A new band is spawned only every third index, so bands sit 60 units apart and at most
 		// one band is added per frame.
-		if (i > _lastIndex + 2)
+		if (bandIndex > _lastIndex + 2)
 		{
-			_lastIndex = i;
+			_lastIndex = bandIndex;
 			GenerateComet(_lastIndex);
 		}
 	}
@@ -67,14 +67,14 @@ public class Comets : MonoBehaviour
 	{
 		// Spawned with a random tilt of 16 to 23 degrees; the integer Random.Range excludes its
 		// upper bound.
-		GameObject newObstacles = (GameObject)Instantiate(cometPrefab.gameObject, new Vector3(0, 0), Quaternion.AngleAxis(20 + Random.Range(-4, 4), Vector3.forward));
-		newObstacles.transform.parent = container;
-		Comet newObject = newObstacles.GetComponent<Comet>();
-		newObject.comets = this;
-		newObject.heroes = Game.Instance.heroes;
-		newObject.item.GetComponent<MeshRenderer>().sharedMaterial = material;
+		GameObject cometObject = (GameObject)Instantiate(cometPrefab.gameObject, new Vector3(0, 0), Quaternion.AngleAxis(20 + Random.Range(-4, 4), Vector3.forward));
+		cometObject.transform.parent = container;
+		Comet comet = cometObject.GetComponent<Comet>();
+		comet.comets = this;
+		comet.heroes = Game.Instance.heroes;
+		comet.item.GetComponent<MeshRenderer>().sharedMaterial = material;
 		
-		return newObject;
+		return comet;
 	}
 	
 	private Comet PoolComet()
@@ -110,10 +110,10 @@ public class Comets : MonoBehaviour
 		_gameObjects.Add(comet);
 	}
 	
-	public void GenerateComet(int index_)
+	public void GenerateComet(int index)
 	{
 		// Band centre in local z, e.g. index 3 gives 70; each comet is then jittered by -10 to 9.
-		int z = index_ * 20 + 10;
+		int z = index * 20 + 10;
 		
 		Vector3 position;
 		for (int i = 0; i < 8; i++)

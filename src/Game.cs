@@ -115,7 +115,7 @@ public class Game : MonoBehaviour
         objects.Reset();
 		objects.GenerateHash(AppData.Instance.enableTutorial);
         // Shows objects from index 5 up to the road's child count.
-        objects.ShowObjectsRange(5, ((Component)road).transform.childCount);
+        objects.ShowObjectsRange(5, road.transform.childCount);
 		comets.Reset ();
         materialsData.Reset();
 
@@ -135,7 +135,7 @@ public class Game : MonoBehaviour
         road.Reset();
         objects.Reset();
         // Reuses the single-player range: from index 5 up to the road's child count.
-        objects.ShowObjectsRange(5, ((Component)road).transform.childCount);
+        objects.ShowObjectsRange(5, road.transform.childCount);
         comets.Reset();
         materialsData.Reset();
 

@@ -63,9 +63,9 @@ public class GamePanel : MonoBehaviour
         Color halfWhite = new Color(1, 1, 1, 0.5f);
 
 		// The position text of whichever user leads is at full white and the other at half alpha.
-		bool user1 = firstUser.Equals(firstInTable);
-		MPUserPosition.color = user1 ? Color.white : halfWhite;
-		MPOpponentPosition.color = user1 ? halfWhite : Color.white;
+		bool isUserFirst = firstUser.Equals(firstInTable);
+		MPUserPosition.color = isUserFirst ? Color.white : halfWhite;
+		MPOpponentPosition.color = isUserFirst ? halfWhite : Color.white;
     }
 
     public void SetVisibleMultiplayerUI(bool isVisible)

@@ -54,7 +54,7 @@ public class GameplayController : MonoBehaviour
 	}
 
 	private int _lastRoadIndex = -1;
-	private float _index = 0;
+	private float _distance = 0;
 	private bool _oldValue = false;
 
 	public bool isMultiplayerGame = false;
@@ -69,7 +69,7 @@ public class GameplayController : MonoBehaviour
 		}
 	}
 	private int _lastRoadIndexOpponent = -1;
-	private float _indexOpponent = 0;
+	private float _distanceOpponent = 0;
 
 	private bool _isFlying = false;
 	private bool _isGameOver = false;
@@ -82,10 +82,6 @@ public class GameplayController : MonoBehaviour
 
 	private Dictionary<float, EventInfoPackage> _opponentPackages = new Dictionary<float, EventInfoPackage> ();
 	private List<float> _usedEip = new List<float> ();
-
-	public GameplayController()
-	{
-	}
 
 	private void Awake ()
 	{
@@ -150,8 +146,8 @@ public class GameplayController : MonoBehaviour
 		// Both distance accumulators start past the road pieces already spawned, so the first
 		// counted segment follows the visible road. With 10 children the start is 200, which is
 		// segment 10.
-		_index = Game.Instance.road.transform.childCount * 20;
-		_indexOpponent = Game.Instance.road.transform.childCount * 20;
+		_distance = Game.Instance.road.transform.childCount * 20;
+		_distanceOpponent = Game.Instance.road.transform.childCount * 20;
 		_lastRoadIndex = -1;
 		_lastRoadIndexOpponent = -1;
 
@@ -187,9 +183,9 @@ public class GameplayController : MonoBehaviour
 				}
 				// Keys are game times and are never negative, so -1 marks "no package due yet".
 				float max = -1f;
-				foreach (float usedEit in _usedEip) {
-					if (usedEit >= max) {
-						max = usedEit;
+				foreach (float dueTime in _usedEip) {
+					if (dueTime >= max) {
+						max = dueTime;
 					}
 				}
 				if (max != -1f) {
@@ -197,18 +193,18 @@ public class GameplayController : MonoBehaviour
 				}
 
 				if (_usedEip.Count > 0) {
-					foreach (float usedEit in _usedEip) {
-						_opponentPackages.Remove (usedEit);
+					foreach (float dueTime in _usedEip) {
+						_opponentPackages.Remove (dueTime);
 					}
 				}
 			}
 
 			// This is the same z as the finish transform placed in GameStart. Crossing it is also
 			// checked by position, so a missed trigger collision still finishes the race.
-			float mpCheckList = finishScore * 20 - 10;
+			float finishLineZ = finishScore * 20 - 10;
 
 			if (!_heroes.isFinished) {
-				if (_heroes.thisTransform.position.z > mpCheckList) {
+				if (_heroes.thisTransform.position.z > finishLineZ) {
 					_heroes.OnCollided (new CollideHeroesEventArgs<FinishIndicator> (_heroes, Game.Instance.road.finishTransform.GetComponent<FinishIndicator> ()));
 				}
 			}
@@ -216,7 +212,7 @@ public class GameplayController : MonoBehaviour
 			// A fake opponent sends no finish event over the network, so its finish has to be
 			// detected locally.
 			if (_socialController.photonClientType == PhotonClientType.Fake && !_heroesOpponent.isFinished) {
-				if (_heroesOpponent.thisTransform.position.z > mpCheckList) {
+				if (_heroesOpponent.thisTransform.position.z > finishLineZ) {
 					_heroesOpponent.OnCollided (new CollideHeroesEventArgs<FinishIndicator> (_heroesOpponent, Game.Instance.road.finishTransform.GetComponent<FinishIndicator> ()));
 				}
 			}
@@ -227,23 +223,21 @@ public class GameplayController : MonoBehaviour
 
 	private void LateUpdate ()
 	{
-		Heroes hero = _heroes;
-		HeroesOpponent oponnent = _heroesOpponent;
-		if (hero.isRun) {
+		if (_heroes.isRun) {
 			// One point of score is counted per 20 units of travel. The check only fires while the
 			// offset inside a segment truncates to an even number, so a frame that lands on an odd
-			// offset defers the point to the next even one. For example, _index 243.5 gives offset
+			// offset defers the point to the next even one. For example, _distance 243.5 gives offset
 			// 3, which is odd and waits, while 244.1 gives offset 4 and segment 12, which counts.
-			_index += hero.shear;
-			int index = (int)(_index % 20f);
-			int currentRoadIndex = (int)(_index / 20f);
-			if ((index % 2) == 0 && currentRoadIndex != _lastRoadIndex) {
+			_distance += _heroes.shear;
+			int segmentOffset = (int)(_distance % 20f);
+			int currentRoadIndex = (int)(_distance / 20f);
+			if ((segmentOffset % 2) == 0 && currentRoadIndex != _lastRoadIndex) {
 				_lastRoadIndex = currentRoadIndex;
-				hero.score++;
+				_heroes.score++;
 
 				// Accelerating drains life only in single player, at 0.012 per segment.
-				if (isMultiplayerGame == false && hero.isAccelerating) {
-					hero.life -= Consts.scaleHeroDownValue;
+				if (isMultiplayerGame == false && _heroes.isAccelerating) {
+					_heroes.life -= Consts.scaleHeroDownValue;
 				}
 
 				if (isMultiplayerGame) {
@@ -266,13 +260,13 @@ public class GameplayController : MonoBehaviour
 				SetPause (true);
 			}
 		}
-		if (oponnent.isRun) {
-			_indexOpponent += oponnent.shear;
-			int index = (int)(_indexOpponent % 20f);
-			int currentRoadIndex = (int)(_indexOpponent / 20f);
-			if ((index % 2) == 0 && currentRoadIndex != _lastRoadIndexOpponent) {
+		if (_heroesOpponent.isRun) {
+			_distanceOpponent += _heroesOpponent.shear;
+			int segmentOffset = (int)(_distanceOpponent % 20f);
+			int currentRoadIndex = (int)(_distanceOpponent / 20f);
+			if ((segmentOffset % 2) == 0 && currentRoadIndex != _lastRoadIndexOpponent) {
 				_lastRoadIndexOpponent = currentRoadIndex;
-				oponnent.score++;
+				_heroesOpponent.score++;
 			}
 		}
 
@@ -307,8 +301,6 @@ public class GameplayController : MonoBehaviour
 
 		_heroes.gameObject.SetActive (true);
 		_heroes.isRun = true;
-
-		UserControlType controlType = AppData.Instance.controlType;
 
 		if (isMultiplayer) {
 			_heroesOpponent.gameObject.SetActive (true);
@@ -717,14 +709,13 @@ public class GameplayController : MonoBehaviour
 	public void ProcessEventInfoPackage (EventInfoPackage eip)
 	{
 		if (_gameTime >= eip.gameTime) {
-			float SG_LATE_UPDATE_INTERVAL = 0.0055555557f;
+			float SG_LATE_UPDATE_INTERVAL = 1f / 180f;
 			float _sqrSG_LATE_UPDATE_INTERVAL = SG_LATE_UPDATE_INTERVAL * SG_LATE_UPDATE_INTERVAL;
 			int _iterationsCount = (int)((_gameTime - eip.gameTime) / SG_LATE_UPDATE_INTERVAL);
 
 			float _speed = eip.speed;
 			float _z = eip.z;
 			float _zAcceleration = _heroes.CalcAccelerationBySpeed (_speed);
-			string message = "_gameTime = " + _gameTime + "\ngameTime = " + eip.gameTime + "\nCount of iterations = " + _iterationsCount + "\nStart speed = " + _speed + "\nStart acc = " + _zAcceleration + "\nStart z = " + _z;
 
 				for (int i = 0; i < _iterationsCount; i++) {
 					_z += _speed * SG_LATE_UPDATE_INTERVAL + _zAcceleration * _sqrSG_LATE_UPDATE_INTERVAL / 2;
@@ -733,15 +724,9 @@ public class GameplayController : MonoBehaviour
 				}
 				Vector3 playerPosition = _heroesOpponent.thisTransform.position;
 
-				message += "\nold z = " + _heroesOpponent.thisTransform.position.z + "\n";
-
 				playerPosition.z = _z;
 
 				_heroesOpponent.thisTransform.position = playerPosition;
-
-				message += "new z = " + playerPosition.z;
-
-				message += "\nold speed = " + _heroesOpponent.speed + "\n";
 
 				_heroesOpponent.speed = _speed;
 

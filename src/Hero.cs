@@ -69,7 +69,7 @@ public class Hero : MonoBehaviour
 	
 	private void Awake()
 	{
-		MaterialsData.Instance.MaterialColorsChanged += new MaterialsData.MaterialColorsChangedEvent(OnMaterialColorsChanged);
+		MaterialsData.Instance.MaterialColorsChanged += OnMaterialColorsChanged;
 		
 		_speedUpMaterialInfo = new HeroMaterialInfo()
 		{
@@ -105,7 +105,7 @@ public class Hero : MonoBehaviour
 	
 	private void OnDestroy()
 	{
-		MaterialsData.Instance.MaterialColorsChanged -= new MaterialsData.MaterialColorsChangedEvent(OnMaterialColorsChanged);	
+		MaterialsData.Instance.MaterialColorsChanged -= OnMaterialColorsChanged;	
 		
 		Game.Instance.heroes.SpeedBosterUpEnded -= OnSpeedBosterUpEnded;
 		Game.Instance.heroes.SpeedBosterDownEnded -= OnSpeedBosterDownEnded;
@@ -219,11 +219,11 @@ public class Hero : MonoBehaviour
 	{
 		StopSpeedEffects();
 		
-		HeroMaterialInfo HeroMaterialInfo = MaterialsData.Instance.ActiveMaterialByType(MaterialType.HeroMaterialType) as HeroMaterialInfo;
+		HeroMaterialInfo heroMaterialInfo = MaterialsData.Instance.ActiveMaterialByType(MaterialType.HeroMaterialType) as HeroMaterialInfo;
 		
-		tweenExplosionTint = explosionMaterial.DOColor(HeroMaterialInfo.explosionColor, "_TintColor", Consts.speedBoosterHideEffectDuration).SetEase(Ease.OutSine);
-		tweenExplosionParticlesTint = explosionParticlesMaterial.DOColor(HeroMaterialInfo.trailTintColor, "_TintColor", Consts.speedBoosterHideEffectDuration).SetEase(Ease.OutSine);
-		tweenExplosionParticlesCore = explosionParticlesMaterial.DOColor(HeroMaterialInfo.trailCoreColor, "_CoreColor", Consts.speedBoosterHideEffectDuration).SetEase(Ease.OutSine);
+		tweenExplosionTint = explosionMaterial.DOColor(heroMaterialInfo.explosionColor, "_TintColor", Consts.speedBoosterHideEffectDuration).SetEase(Ease.OutSine);
+		tweenExplosionParticlesTint = explosionParticlesMaterial.DOColor(heroMaterialInfo.trailTintColor, "_TintColor", Consts.speedBoosterHideEffectDuration).SetEase(Ease.OutSine);
+		tweenExplosionParticlesCore = explosionParticlesMaterial.DOColor(heroMaterialInfo.trailCoreColor, "_CoreColor", Consts.speedBoosterHideEffectDuration).SetEase(Ease.OutSine);
 		
 		_boosterStatus = BoosterStatus.None;
 	}
@@ -273,11 +273,11 @@ public class Hero : MonoBehaviour
 	
 	private void OnMaterialColorsChanged()
 	{
-		HeroMaterialInfo HeroMaterialInfo = MaterialsData.Instance.ActiveMaterialByType(MaterialType.HeroMaterialType) as HeroMaterialInfo;
+		HeroMaterialInfo heroMaterialInfo = MaterialsData.Instance.ActiveMaterialByType(MaterialType.HeroMaterialType) as HeroMaterialInfo;
 			
-		explosionMaterial.SetColor("_TintColor", HeroMaterialInfo.explosionColor);
-		explosionParticlesMaterial.SetColor("_TintColor", HeroMaterialInfo.trailTintColor);
-		explosionParticlesMaterial.SetColor("_CoreColor", HeroMaterialInfo.trailCoreColor);
+		explosionMaterial.SetColor("_TintColor", heroMaterialInfo.explosionColor);
+		explosionParticlesMaterial.SetColor("_TintColor", heroMaterialInfo.trailTintColor);
+		explosionParticlesMaterial.SetColor("_CoreColor", heroMaterialInfo.trailCoreColor);
 	}
 	
 	public void Pause(bool value)

@@ -33,7 +33,7 @@ public class Heroes : HeroesBase
 	/// <summary>
 	/// Starts true so a drag before any press cannot fire a swipe.
 	/// </summary>
-	private bool _isTouch = true;
+	private bool _isSwipeHandled = true;
 	
 	private float _rotationSpeed = 10f;
 	
@@ -317,7 +317,7 @@ public class Heroes : HeroesBase
 		{
 			_tapDistance = 0;
 			_firstTouchPosition = _lastTouchPosition = (Vector2)Input.mousePosition;
-			_isTouch = false;
+			_isSwipeHandled = false;
 		}
 		else
 		if (Input.GetMouseButton(0))
@@ -327,9 +327,9 @@ public class Heroes : HeroesBase
 			
 			// A swipe fires once per press, after the pointer has travelled over 10 pixels in
 			// total.
-			if (!_isTouch && _tapDistance > maxDistanceToTap)
+			if (!_isSwipeHandled && _tapDistance > maxDistanceToTap)
 			{
-				_isTouch = true;
+				_isSwipeHandled = true;
 				_tapDistance = 0;
 				
 				float subX = _lastTouchPosition.x - _firstTouchPosition.x;

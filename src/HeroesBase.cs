@@ -116,9 +116,7 @@ public class HeroesBase : GOBehaviour
     public float CalcSpeedWithAcceleration()
     {
     	float accel = CalcAccelerationBySpeed(_speed);
-		float newSpeed = System.Math.Min(_speed + accel * Time.deltaTime, Consts.heroesMaxSpeed);
-
-        return newSpeed;
+		return System.Math.Min(_speed + accel * Time.deltaTime, Consts.heroesMaxSpeed);
     }
 
 	/// <summary>
