@@ -78,11 +78,11 @@ public class HeroesOpponent : HeroesBase
         var oldSpeed = this.speed;
         // Names other than the up and down short types leave speed unchanged, giving a shear of
         // zero.
-        if (name.Equals(AbstractBaseObject<SpeedBoosterUp>.ShortType()))
+        if (name.Equals(SpeedBoosterUp.ShortType()))
         {
             base.ApplyBoosterUpSpeed();
         }
-        else if (name.Equals(AbstractBaseObject<SpeedBoosterDown>.ShortType()))
+        else if (name.Equals(SpeedBoosterDown.ShortType()))
         {
             base.ApplyBoosterDownSpeed();
         }

@@ -28,14 +28,14 @@ public class ObjectItem
 		var angle = 0;
 		int.TryParse(split[1], out angle);
 
-		var longTypeIndex = split[0].Split('-');
+		var shortTypeAndIndex = split[0].Split('-');
 		var index = 1;
-		int.TryParse(longTypeIndex[1], out index);
+		int.TryParse(shortTypeAndIndex[1], out index);
 
 		_index = index;
 		_angleIndex = angle;
-		_type = GetLongType(longTypeIndex[0]);
-		_shortType = longTypeIndex[0];
+		_type = GetLongType(shortTypeAndIndex[0]);
+		_shortType = shortTypeAndIndex[0];
 	}
     
 	public string type { get { return _type; } }
@@ -68,23 +68,23 @@ public class ObjectItem
 		string shortType = string.Empty;
 		if (longType == typeof(Star).ToString())
 		{
-			shortType = AbstractBaseObject<Star>.ShortType();
+			shortType = Star.ShortType();
 		}
 		else if (longType == typeof(Obstacle).ToString())
 		{
-			shortType = AbstractBaseObject<Obstacle>.ShortType();
+			shortType = Obstacle.ShortType();
 		}
 		else if (longType == typeof(SpeedBoosterDown).ToString())
 		{
-			shortType = AbstractBaseObject<SpeedBoosterDown>.ShortType();
+			shortType = SpeedBoosterDown.ShortType();
 		}
 		else if (longType == typeof(SpeedBoosterUp).ToString())
 		{
-			shortType = AbstractBaseObject<SpeedBoosterUp>.ShortType();
+			shortType = SpeedBoosterUp.ShortType();
 		}
         else if (longType == typeof(Group).ToString())
         {
-            shortType = AbstractBaseObject<Group>.ShortType();
+            shortType = Group.ShortType();
         }
 
 		// Unknown types are only logged and keep an empty short type, which then encodes as
@@ -100,25 +100,25 @@ public class ObjectItem
 	private string GetLongType(string shortType)
 	{
 		string longType = string.Empty;
-		if (shortType == AbstractBaseObject<Star>.ShortType())
+		if (shortType == Star.ShortType())
 		{
-			longType = AbstractBaseObject<Star>.Type();
+			longType = Star.Type();
 		}
-		else if (shortType == AbstractBaseObject<Obstacle>.ShortType())
+		else if (shortType == Obstacle.ShortType())
 		{
-			longType = AbstractBaseObject<Obstacle>.Type();
+			longType = Obstacle.Type();
 		}
-		else if (shortType == AbstractBaseObject<SpeedBoosterDown>.ShortType())
+		else if (shortType == SpeedBoosterDown.ShortType())
 		{
-			longType = AbstractBaseObject<SpeedBoosterDown>.Type();
+			longType = SpeedBoosterDown.Type();
 		}
-		else if (shortType == AbstractBaseObject<SpeedBoosterUp>.ShortType())
+		else if (shortType == SpeedBoosterUp.ShortType())
 		{
-			longType = AbstractBaseObject<SpeedBoosterUp>.Type();
+			longType = SpeedBoosterUp.Type();
 		}
-        else if (shortType == AbstractBaseObject<Group>.ShortType())
+        else if (shortType == Group.ShortType())
         {
-            longType = AbstractBaseObject<Group>.Type();
+            longType = Group.Type();
         }
         
 		if (longType == string.Empty)

@@ -131,19 +131,19 @@ public class Objects : UnityEngine.MonoBehaviour
             else
             {
                 Debug.LogError("Need update reuse count for object: " + groupName + " (" + _usedGameObjects.Count + ")");
-                if (groupName.Contains(AbstractBaseObject<Star>.Type()))
+                if (groupName.Contains(Star.Type()))
                 {
                     reuseObject = this.GenerateReuseStar(groupName);
                 }
-                else if (groupName.Contains(AbstractBaseObject<Obstacle>.Type()))
+                else if (groupName.Contains(Obstacle.Type()))
                 {
                     reuseObject = this.GenerateReuseObstacle(groupName);
                 }
-                else if (groupName.Contains(AbstractBaseObject<SpeedBoosterUp>.Type()))
+                else if (groupName.Contains(SpeedBoosterUp.Type()))
                 {
                     reuseObject = this.GenerateReuseSpeedBoosterUp(groupName);
                 }
-                else if (groupName.Contains(AbstractBaseObject<SpeedBoosterDown>.Type()))
+                else if (groupName.Contains(SpeedBoosterDown.Type()))
                 {
                     reuseObject = this.GenerateReuseSpeedBoosterDown(groupName);
                 }
@@ -166,9 +166,9 @@ public class Objects : UnityEngine.MonoBehaviour
         _usedGameObjects.Remove(reuseObject);
 
         string groupName = reuseObject.transform.name;
-        List<GameObject> groups;
-        _gameObjects.TryGetValue(groupName, out groups);
-        groups.Add(reuseObject);
+        List<GameObject> reuseObjects;
+        _gameObjects.TryGetValue(groupName, out reuseObjects);
+        reuseObjects.Add(reuseObject);
     }
 
     private GameObject GenerateReuseStar(string groupName)
@@ -272,16 +272,16 @@ public class Objects : UnityEngine.MonoBehaviour
         var reuse = this.PoolObject(objectItem.FullName());
         reuse.transform.localPosition = new Vector3(0f, 0f, posZ);
         reuse.transform.localRotation = Quaternion.AngleAxis(Consts.angles[objectItem.angleIndex], Vector3.forward);
-        if (objectItem.type.Contains(AbstractBaseObject<Star>.Type()))
+        if (objectItem.type.Contains(Star.Type()))
         {
             reuse.GetComponent<StarObject>().Reset();
         }
-        else if (objectItem.type.Contains(AbstractBaseObject<Obstacle>.Type()))
+        else if (objectItem.type.Contains(Obstacle.Type()))
         {
             reuse.GetComponent<ObstacleObject>().Reset();
         }
-        else if (objectItem.type.Contains(AbstractBaseObject<SpeedBoosterUp>.Type()) ||
-            objectItem.type.Contains(AbstractBaseObject<SpeedBoosterDown>.Type()))
+        else if (objectItem.type.Contains(SpeedBoosterUp.Type()) ||
+            objectItem.type.Contains(SpeedBoosterDown.Type()))
         {
             reuse.GetComponent<SpeedBoosterObject>().Reset();
         }
@@ -298,16 +298,16 @@ public class Objects : UnityEngine.MonoBehaviour
         {
             reuse.transform.localPosition = new Vector3(0f, 0f, posZ);
             reuse.transform.localRotation = Quaternion.AngleAxis(Consts.angles[angleIndex], Vector3.forward);
-            if (name.Contains(AbstractBaseObject<Star>.Type()))
+            if (name.Contains(Star.Type()))
             {
                 reuse.GetComponent<StarObject>().Reset();
             }
-            else if (name.Contains(AbstractBaseObject<Obstacle>.Type()))
+            else if (name.Contains(Obstacle.Type()))
             {
                 reuse.GetComponent<ObstacleObject>().Reset();
             }
-            else if (name.Contains(AbstractBaseObject<SpeedBoosterUp>.Type()) ||
-                name.Contains(AbstractBaseObject<SpeedBoosterDown>.Type()))
+            else if (name.Contains(SpeedBoosterUp.Type()) ||
+                name.Contains(SpeedBoosterDown.Type()))
             {
                 reuse.GetComponent<SpeedBoosterObject>().Reset();
             }
@@ -323,15 +323,15 @@ public class Objects : UnityEngine.MonoBehaviour
 
         if (tutorial)
         {
-            AddToHash(new ObjectItem(AbstractBaseObject<Obstacle>.Type(), 6, 1), 1);
+            AddToHash(new ObjectItem(Obstacle.Type(), 6, 1), 1);
             AddToHash(null, 4);
-            AddToHash(new ObjectItem(AbstractBaseObject<Obstacle>.Type(), 6, 0), 1);
+            AddToHash(new ObjectItem(Obstacle.Type(), 6, 0), 1);
             AddToHash(null, 5);
-            AddToHash(new ObjectItem(AbstractBaseObject<Star>.Type(), 2, 0), 1);
+            AddToHash(new ObjectItem(Star.Type(), 2, 0), 1);
             AddToHash(null, 5);
-            AddToHash(new ObjectItem(AbstractBaseObject<SpeedBoosterUp>.Type(), 1, 0), 1);
+            AddToHash(new ObjectItem(SpeedBoosterUp.Type(), 1, 0), 1);
             AddToHash(null, 5);
-            AddToHash(new ObjectItem(AbstractBaseObject<SpeedBoosterDown>.Type(), 1, 0), 1);
+            AddToHash(new ObjectItem(SpeedBoosterDown.Type(), 1, 0), 1);
             AddToHash(null, 9);
         }
 
@@ -341,12 +341,12 @@ public class Objects : UnityEngine.MonoBehaviour
             int outOfGroup = i < 35 ? 4 : (i < 100 ? 3 : 2);
             var objectItem = ObjectsRandomizer.RandomObstacleIn(i, multiplayer);
             
-            if (multiplayer && AbstractBaseObject<Star>.Type().Equals(objectItem.type))
+            if (multiplayer && Star.Type().Equals(objectItem.type))
             {
                 Debug.LogError(objectItem.type);
             }
             
-            if (AbstractBaseObject<Group>.Type().Equals(objectItem.type))
+            if (Group.Type().Equals(objectItem.type))
             {
                 // A group is copied item by item with its angles rotated by the random angle
                 // modulo 8; stars become empty slots in multiplayer.
@@ -355,7 +355,7 @@ public class Objects : UnityEngine.MonoBehaviour
                 {
                     if (groupObject != null)
                     {
-                        if (multiplayer && AbstractBaseObject<Star>.Type().Equals(groupObject.type))
+                        if (multiplayer && Star.Type().Equals(groupObject.type))
                         {
                             AddToHash(null, 1);
                         }
@@ -466,9 +466,9 @@ public class Objects : UnityEngine.MonoBehaviour
             reuseObject.SetActive(false);
 
             string groupName = reuseObject.transform.name;
-            List<GameObject> groups;
-            _gameObjects.TryGetValue(groupName, out groups);
-            groups.Add(reuseObject);
+            List<GameObject> reuseObjects;
+            _gameObjects.TryGetValue(groupName, out reuseObjects);
+            reuseObjects.Add(reuseObject);
         }
 
         _usedGameObjects.Clear();
