@@ -43,7 +43,7 @@ public class EnergyIndicator : MonoBehaviour
             }
             double secondsToNextEnergy = energyController.GetSecondsToNextEnergy();
             // Example: 125.7 s shows as 02:05; negative values clamp to 00:00 below.
-            int numberOfMinutes = (int)Mathf.Floor((int)secondsToNextEnergy / 60);
+            int numberOfMinutes = (int)secondsToNextEnergy / 60;
             int numberOfSeconds = (int)secondsToNextEnergy % 60;
             
             numberOfMinutes = Mathf.Max(0, numberOfMinutes);

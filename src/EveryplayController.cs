@@ -116,9 +116,8 @@ public class EveryplayController : MonoBehaviour
 
 	void UpdateMetaData()
 	{
-		// Boxed to object to match the SetMetadata signature.
-		Everyplay.SetMetadata( "score",  (object)Game.Instance.heroes.score);
-		Everyplay.SetMetadata( "sparks", (object)AppData.Instance.collectedSparkCount);
+		Everyplay.SetMetadata( "score",  Game.Instance.heroes.score);
+		Everyplay.SetMetadata( "sparks", AppData.Instance.collectedSparkCount);
 	}
 
 	void EverplayWasClosed() 

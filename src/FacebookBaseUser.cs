@@ -60,16 +60,15 @@ public class FacebookBaseUser : SocialUser {
 	/// </summary>
 	public override void LoadPicture(SocialUser.LoadPictureCallback callback) {
 		if(pictureUrl != null) {
-			Game.Instance.StartCoroutine(GraphUtil.LoadImgEnumerator(pictureUrl, delegate(Texture2D obj) {
-				picture = GraphUtil.CreateSprite(obj,Consts.avatarPixelsPerUnit);
+			Game.Instance.StartCoroutine(GraphUtil.LoadImgEnumerator(pictureUrl, delegate(Texture2D texture) {
+				picture = GraphUtil.CreateSprite(texture,Consts.avatarPixelsPerUnit);
 				
 				if(callback != null) {
 					callback(true);
 				}
 			}));
 		} else {
-			Sprite stubSprite = Resources.Load<Sprite>("Textures/UI/Facebook/FacebookAvatar");
-			picture = stubSprite;
+			picture = Resources.Load<Sprite>("Textures/UI/Facebook/FacebookAvatar");
 			
 			if(callback != null) {
 				callback(true);

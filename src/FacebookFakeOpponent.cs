@@ -21,8 +21,7 @@ public class FacebookFakeOpponent : FacebookOpponent {
 	}
 
 	public override void LoadPicture(SocialUser.LoadPictureCallback callback) {
-		Sprite stubSprite = Resources.Load<Sprite>("Textures/UI/Facebook/FacebookAvatar");
-		picture = stubSprite;
+		picture = Resources.Load<Sprite>("Textures/UI/Facebook/FacebookAvatar");
 		
 		if(callback != null) {
 			// Reports false even though the stub avatar has been set.

@@ -19,8 +19,8 @@ public class FacebookNameGenerator {
 	/// </summary>
 	public static string GenerateSurname() {
 		const string possibleLetters = "ABCDEFGHIJKLMNOPQRSTUVWXYZ";
-		int value = UnityEngine.Random.Range(0, possibleLetters.Length);
-		return possibleLetters[value].ToString();
+		int index = UnityEngine.Random.Range(0, possibleLetters.Length);
+		return possibleLetters[index].ToString();
 	}
 	
 	public static T DeserializeTextAsset<T>(string filename) {

@@ -43,11 +43,6 @@ public class FacebookUser : FacebookBaseUser {
 				// Only the user id is taken from the token. Profile fields come later from
 				// LoadUserInfo.
 				userID = token.UserId;
-
-				string perm = string.Empty;
-				foreach (string permission in token.Permissions) {
-					perm += permission + ", ";
-				}
 			} else {
 			}
 

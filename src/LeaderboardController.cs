@@ -66,10 +66,9 @@ public class LeaderboardController : MonoBehaviour
 			return true;
 		}
 
-		DateTime currentUniversalTime = DateTime.UtcNow;
-		TimeSpan isNeedUpdateTime = currentUniversalTime - lastUpdateLeaderboardDateTime;
+		TimeSpan timeSinceLastUpdate = DateTime.UtcNow - lastUpdateLeaderboardDateTime;
 		// Cached leaderboard data expires after one hour.
-		if (isNeedUpdateTime.TotalSeconds > 3600d) {
+		if (timeSinceLastUpdate.TotalSeconds > 3600d) {
 			return true;
 		}
 

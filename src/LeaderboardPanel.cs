@@ -84,7 +84,7 @@ public class LeaderboardPanel : MonoBehaviour
             }
             else
             {
-                go = GameObject.Instantiate(leaderboardUserItemPrefab) as GameObject;
+                go = GameObject.Instantiate(leaderboardUserItemPrefab);
                 go.transform.SetParent(contentTransform, false);
                 go.transform.localScale = Vector3.one;
             }

@@ -29,14 +29,14 @@ public class LeaderboardUser : FacebookBaseUser {
             // one-word name leaves both names unchanged.
             string[] names = lud.displayName.Split (new char[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
             if (names.Length > 1) {
-                bool poorPlayerExistence = false;
+                bool hasIdTag = false;
                 if (names [names.Length - 1].Substring (0, 1) == "#") {
                     lastName = names [names.Length - 2];
-                    poorPlayerExistence = true;
+                    hasIdTag = true;
                 } else {
                     lastName = names [names.Length - 1];
                 }
-                firstName = string.Join (" ", names, 0, poorPlayerExistence ? (names.Length - 2) : (names.Length - 1));
+                firstName = string.Join (" ", names, 0, hasIdTag ? (names.Length - 2) : (names.Length - 1));
             }
         }
         // Always overwrites userID, so UpdateFacebookData has to run after this to set a real id.

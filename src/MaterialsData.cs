@@ -224,9 +224,9 @@ public class MaterialsData
 			// If the stored name matches no material of this type, nothing is marked active. The
 			// type then has no entry in _currentMaterials, and ActiveMaterialByType returns null
 			// for it.
-			string materialType = SPlayerPrefs.GetString(substitutionMaterialTypeToPlayerPrefsKey[type]);
+			string activeMaterialName = SPlayerPrefs.GetString(substitutionMaterialTypeToPlayerPrefsKey[type]);
 			foreach(MaterialInfo material in materialsByType) {
-				if (material.name == materialType) {
+				if (material.name == activeMaterialName) {
 					material.isActive = true;
 					// The colour scheme recolours road materials. This only works because the
 					// array lists road entries before colour scheme entries.

@@ -97,7 +97,7 @@ public class ObjectsRandomizer {
 		// объект, который будет вызван
 		string resultObject = "null";
 		// доп. параметр, для выборки какой-либо модельки для объекта
-		int randomObjectModel = 0;
+		int randomAngleIndex = 0;
 		// параметр для выборки какой-либо модельки для объекта
 		int objectModel = 1;
 
@@ -127,7 +127,7 @@ public class ObjectsRandomizer {
 		}
 		
 		// выбор модельки для созданного объекта
-		randomObjectModel = UnityEngine.Random.Range(0, 8);
+		randomAngleIndex = UnityEngine.Random.Range(0, 8);
 		
 		if(resultObject == Star.Type()) {
 			objectModel = UnityEngine.Random.Range(1, objects.stars.Length + 1);
@@ -145,7 +145,7 @@ public class ObjectsRandomizer {
 			objectModel = UnityEngine.Random.Range(1, objects.speedBoostersDown.Length + 1);
 		}
 		
-		return new ObjectItem(resultObject, objectModel, randomObjectModel);
+		return new ObjectItem(resultObject, objectModel, randomAngleIndex);
 	}
 
 	// парсит правила вида - элемент из Rules в удобный формат хранения для алгоритма выборки

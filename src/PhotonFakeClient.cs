@@ -65,7 +65,6 @@ public class PhotonFakeClient : PhotonBaseClient
 
     public override void Service()
     {
-        float gameTime = Time.time - AppData.Instance.startTime;
         switch (state)
         {
             case FakeState.Init:
@@ -132,8 +131,6 @@ public class PhotonFakeClient : PhotonBaseClient
 
     private void OnHeroesOpponentCollidedWithSpeedBooster(object sender, CollideHeroesEventArgs<SpeedBoosterObject> evt)
     {
-        float gameTime = Time.time - AppData.Instance.startTime;
-
         int rand = UnityEngine.Random.Range(0, 100);
         // Speed-up boosters are reported 30% of the time and slow-downs 10%. The opponent's own
         // current speed and position are fed back as if received from the network.

@@ -33,7 +33,7 @@ public class RateAppController : MonoBehaviour
             {
                 if (SPlayerPrefs.HasKey(rateAppCancelledKey))
                 {
-                    _isRateAppCancelled = SPlayerPrefs.GetInt(rateAppCancelledKey) == 1 ? true : false;
+                    _isRateAppCancelled = SPlayerPrefs.GetInt(rateAppCancelledKey) == 1;
                 }
                 else
                 {

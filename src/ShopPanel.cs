@@ -169,7 +169,7 @@ public class ShopPanel : MonoBehaviour
     /// </summary>
     private ShopMaterialItemButton AddItem(ShopMaterialItemButton prefab, ShopMenuItem menuItem, MaterialInfo material)
     {
-        ShopMaterialItemButton button = Instantiate(prefab) as ShopMaterialItemButton;
+        ShopMaterialItemButton button = Instantiate(prefab);
         button.transform.SetParent(menuItem.content.transform, false);
         button.name = material.name;
         button.materialInfo = material;

@@ -179,16 +179,13 @@ public class SocialController : MonoBehaviour {
     PlayFabClientAPI.LoginWithFacebook(request, (LoginResult result) => {
       user.playFabID = result.PlayFabId;
 
-      string message = "PlayFabID: " + user.playFabID;
       if (result.NewlyCreated) {
-        message += " (new account)";
         TryLinkFacebookAccount();
         TryUpdatePlayfabDisplayName();
 
         TryRequestRatingReset();
       }
       else {
-        message += " (existing account)";
         TryGetPlayfabDisplayName();
       }
 
@@ -224,9 +221,9 @@ public class SocialController : MonoBehaviour {
   }
 
   private void TryUpdatePlayfabDisplayName() {
-    var displayName = user.name + " #" + user.playFabID.Substring(0, 4);
+    var newDisplayName = user.name + " #" + user.playFabID.Substring(0, 4);
     var request = new UpdateUserTitleDisplayNameRequest();
-    request.DisplayName = displayName;
+    request.DisplayName = newDisplayName;
     PlayFabClientAPI.UpdateUserTitleDisplayName(request, (UpdateUserTitleDisplayNameResult result) => {
       this.displayName = result.DisplayName;
     }, (PlayFabError error) => {
@@ -256,27 +253,27 @@ public class SocialController : MonoBehaviour {
         }
       }
       else {
-        int index = 0;
+        int loadedKeyCount = 0;
         foreach(var item in result.Data) {
 	        if (item.Key == kRating) {
             socialUser.rating = Int32.Parse(item.Value.Value);
-	          index++;
+	          loadedKeyCount++;
 	        }
 	        else if (item.Key == kLosePart) {
             socialUser.losePart = Int32.Parse(item.Value.Value);
-	          index++;
+	          loadedKeyCount++;
 	        }
 	        else if (item.Key == kWinPart) {
             socialUser.winPart = Int32.Parse(item.Value.Value);
-	          index++;
+	          loadedKeyCount++;
 	        }
         }
 
-        if (index > 0 && UserDataChanged != null) {
+        if (loadedKeyCount > 0 && UserDataChanged != null) {
           UserDataChanged(socialUser);
         }
 
-        if (index != 3 && user.Equals(socialUser)) {
+        if (loadedKeyCount != 3 && user.Equals(socialUser)) {
           TryRequestRatingReset();
         }
       }
@@ -478,11 +475,11 @@ public class SocialController : MonoBehaviour {
   }
 
   public void TryGetAccountsInfoByPlayfabIDs(string[] ids) {
-    string answer = string.Join(",", ids);
+    string joinedIds = string.Join(",", ids);
     ExecuteCloudScriptRequest request = new ExecuteCloudScriptRequest();
     request.FunctionName = "GetAccountInfoByIDs";
     request.FunctionParameter = new {
-      ids = answer,
+      ids = joinedIds,
     };
 
     request.RevisionSelection = CloudScriptRevisionOption.Specific;

@@ -29,8 +29,8 @@ public class SocialUser {
   public string name {
     get {
       if (firstName != string.Empty && lastName != string.Empty) {
-        var answer = firstName + " " + lastName;
-        return answer.Substring(0, Mathf.Min(answer.Length, 20));
+        var fullName = firstName + " " + lastName;
+        return fullName.Substring(0, Mathf.Min(fullName.Length, 20));
       }
       else {
         return firstName.Substring(0, Mathf.Min(firstName.Length, 20));

@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// Has no members; it holds no state as shown.
+/// Has no members; it holds no state.
 /// </summary>
 public class UserControlData
 {   
